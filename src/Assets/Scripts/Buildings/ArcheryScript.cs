@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Class for Archery building.
+/// </summary>
+public class ArcheryScript : UnitsProducerScript
+{
+
+}

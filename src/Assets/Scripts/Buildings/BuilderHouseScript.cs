@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Class for BuilderHouse building.
+/// </summary>
+public class BuilderHouseScript : BuildingScript
+{
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Class for Caserns building.
+/// </summary>
+public class CasernScript : UnitsProducerScript
+{
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Class for Healers building.
+/// </summary>
+public class HealersScript : UnitsProducerScript
+{
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Class for MagicSchool building.
+/// </summary>
+public class MagicSchoolScript : UnitsProducerScript
+{
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TutorialUnitsPanel : MonoBehaviour
+{
+    public void ClosePanel()
+    {
+        gameObject.SetActive(false);
+    }
+}
