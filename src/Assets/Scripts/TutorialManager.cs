@@ -6,7 +6,7 @@ public class Tutorial
 	public readonly TutorialStep[] Steps;
 	public readonly string NameTextKey;
 
-	public Tutorial(int index, TutorialStep[] steps)
+	public Tutorial(int index, params TutorialStep[] steps)
 	{
 		Index = index;
 		Steps = steps;

@@ -118,7 +118,7 @@ public class ItemsProducerScript : BuildingScript
 
 public class Order
 {
-    public readonly string ItemName;
+    public string ItemName;
     public float Time;
 
     public Order()

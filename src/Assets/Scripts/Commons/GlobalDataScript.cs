@@ -108,8 +108,8 @@ public class GlobalDataScript : MonoBehaviour
 
     public void RecalculateResources()
     {
-        var gold = PlayerData.RewardGold;
-        var wood = PlayerData.RewardWood;
+        float gold = PlayerData.RewardGold;
+        float wood = PlayerData.RewardWood;
 
         var storages = BuildManagerScript.Instance.GetResourceStorages();
         foreach (var resourcesStorageScript in storages)
@@ -143,7 +143,7 @@ public class GlobalDataScript : MonoBehaviour
         RecalculateResources();
     }
 
-    public void SubstractResources(float gold, float wood)
+    public void SubstractResources(float gold, float wood = 0)
     {
         if (PlayerData.RewardGold >= gold)
         {

@@ -4,7 +4,7 @@ public class Build {
 
     private readonly BuildingTypes _type;
     private readonly int _level;
-    public Build (BuildingTypes type, int level)
+    public Build (BuildingTypes type, int level = 0)
     {
         _type = type;
         _level = level;

@@ -59,7 +59,7 @@ public class TutorialLighter : MonoBehaviour
 			_btn.interactable = active;
 	}
 
-	public void AddStepIds(Vector2[] stepIds)
+	public void AddStepIds(params Vector2[] stepIds)
 	{
 		_stepIds = stepIds;
 	}

@@ -43,7 +43,7 @@ public class BuildingMenuScript :MonoBehaviour
         butt.transform.GetChild(1).GetComponent<Image>().sprite = sprite;
         butt.onClick.AddListener(clickAction);
 
-        TutorialLighter light = butt.GetComponentInChildren<TutorialLighter>();
+        TutorialLighter light = butt.GetComponentInChildren<TutorialLighter>(true);
 
         switch (CurrentLocalMenu.Building.Type)
         {

@@ -6,7 +6,7 @@ public struct BuildCost
     public readonly float Time;
     public readonly int Crystals;
 
-    public BuildCost(int gold, int wood, int population, float time, int crystals)
+    public BuildCost(int gold, int wood = 0, int population = 0, float time = 0, int crystals = 0)
     {
         Gold = gold;
         Wood = wood;

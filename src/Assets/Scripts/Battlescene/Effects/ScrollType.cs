@@ -1,0 +1,9 @@
+public enum ScrollType
+{
+    WindDefence,
+    Haste,
+    Inspiration,
+    StoneSkin,
+    Might,
+    Lightning
+}

@@ -1,0 +1,6 @@
+public enum StatType
+{
+    Initiative,
+    MinDmg,
+    ArmorClass
+}

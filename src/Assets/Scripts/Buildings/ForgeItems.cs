@@ -1,0 +1,7 @@
+public enum ForgeItems
+{
+    Bow,
+    LeatherBracers,
+    OneHandedSword,
+    LeatherBreastplate
+}

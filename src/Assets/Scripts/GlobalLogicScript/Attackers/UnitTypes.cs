@@ -1,0 +1,12 @@
+public enum UnitTypes
+{
+    Squire,
+    Militia,
+    Archer,
+    Wolf,
+    Goblin,
+    GoblinArcher,
+    GoblinElder,
+    Healer,
+    Mage
+}

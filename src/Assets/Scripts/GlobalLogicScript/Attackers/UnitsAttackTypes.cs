@@ -1,0 +1,5 @@
+public enum UnitsAttackTypes
+{
+    Melee,
+    Range
+}

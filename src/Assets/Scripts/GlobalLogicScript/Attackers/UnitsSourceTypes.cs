@@ -1,0 +1,7 @@
+public enum UnitsSourceTypes
+{
+    None,
+    Weapon,
+    Life,
+    Air
+}
