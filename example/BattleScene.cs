@@ -83,7 +83,6 @@ public static class BattleScene
         panel.UnitImage = Ui.Img("Unit", go);
         panel.MarkerImage = Ui.Img("Marker", go);
         panel.HpbarImage = Ui.Img("HpLost", go);
-        panel.HpbarImage.fillAmount = 0;
         panel.HpText = Ui.Label("Hp", go);
         panel.DeathImage = Ui.Img("Dead", go, null, false).gameObject;
         panel.ExpGainedPanel = Ui.Make("Exp", go, false);

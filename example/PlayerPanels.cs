@@ -2,7 +2,6 @@
 // quests, and the tutorial's text, warning, reward, forge reward and rate panels; with the top-bar buttons
 // that open them and the quest steps' highlights (TutorialLighter, given as (quest, step)).
 // Units: drag e.g. `drag UnitsPanel/AvailablePanel/Slot1/Free1/UnitImage(Clone) Front1`; row 1 is the front.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -145,7 +144,7 @@ public static class PlayerPanels
         for (int i = 0; i < 3; i++)
         {
             var req = Ui.Img("Required" + (i + 1), info.UpgradePanel, null, false);
-            Ui.Img("Required" + (i + 1) + "Got", req.gameObject, Ui.Art("Check"));
+            Ui.Label("Required" + (i + 1) + "Got", req.gameObject, "in stock");
             info.ReqIndicators[i] = req.gameObject.AddComponent<RequiredItemIndicatorScript>();
         }
         info.GoldText = Ui.Label("UpgradeGold", info.UpgradePanel);
@@ -158,6 +157,7 @@ public static class PlayerPanels
         // The first squad's hints (quest 1 only): the drag animation, hidden on a touch of a unit, and a note.
         units.TutorialAnimation = Ui.Img("DragHint", go).gameObject;
         units.TutorialAnimation.AddComponent<TutorialElement>();
+        Ui.Label("DragHintText", units.TutorialAnimation, "drag ->");
         var hint = Ui.Panel("UnitsTutorial", go, true);
         hint.AddComponent<TutorialElement>();
         var note = hint.AddComponent<TutorialUnitsPanel>();
@@ -169,9 +169,7 @@ public static class PlayerPanels
     // A slot: an Image (the health fill of the unit on it) whose first child holds the unit image.
     private static PlaceholderScript Slot(string name, string holder, GameObject parent)
     {
-        var slot = Ui.Img(name, parent, Ui.Art("HealthFill"));
-        slot.fillAmount = 0;
-        return Ui.Add<PlaceholderScript>(holder, slot.gameObject);
+        return Ui.Add<PlaceholderScript>(holder, Ui.Img(name, parent, Ui.Art("HealthFill")).gameObject);
     }
 
     // The map: five locations (they show 5-9 once location 4 is won); the available one starts its battle.

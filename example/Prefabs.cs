@@ -115,7 +115,7 @@ public static class Prefabs
         cam.transform.localRotation = Quaternion.Euler(35f, 45f, 0f);
         var orbit = rig.AddComponent<OrbitCamScript>();
         Ui.Set(orbit, "_terrain", terrain.GetComponent<MeshRenderer>());
-        Ui.Set(orbit, "_movingSpeed", 20f);
+        Ui.Set(orbit, "_movingSpeed", 10f);
         Ui.Set(orbit, "_rotationSpeed", 45f);
         Ui.Set(orbit, "_animDuration", 1f);
         return rig;

@@ -2,7 +2,8 @@
 // One command a line (a path holding spaces goes in double quotes):
 //   look                        the active scene, then every active object's Text ("PATH: text"), Button
 //                               ("PATH [button]" or "[button, not interactable]"), Slider ("PATH [slider 0.50]")
-//                               and filled Image ("PATH [fill 0.50]"), in hierarchy order
+//                               filled Image ("PATH [fill 0.50]") and Image whose sprite a script chose
+//                               ("PATH [sprite NAME]"), in hierarchy order
 //   click PATH                  the Button's onClick where it is interactable, else the pointer down and click
 //                               handlers; like a tap, it reaches the nearest parent that takes it
 //   drag PATH PATH              begin drag, drag, drop on the second object (or the nearest parent, else the
@@ -204,6 +205,8 @@ namespace UnityEngine
         private static Touch Finger(int id, float x, float y, float dx, float dy) =>
             new Touch { fingerId = id, position = new Vector2(x, y), deltaPosition = new Vector2(dx, dy), phase = TouchPhase.Moved };
 
+        private static string Sprite(Image image) => image.SpriteSet && image.sprite != null ? " [sprite " + image.sprite.name + "]" : "";
+
         private static string F(float value) => value.ToString("0.00", CultureInfo.InvariantCulture);
 
         private static string Look()
@@ -217,7 +220,8 @@ namespace UnityEngine
                         Text t when t.enabled && !string.IsNullOrWhiteSpace(t.text) => path + ": " + t.text.Trim().Replace("\r", "").Replace("\n", " | "),
                         Button b when b.enabled => path + (b.interactable ? " [button]" : " [button, not interactable]"),
                         Slider s when s.enabled => path + " [slider " + F(s.value) + "]",
-                        Image i when i.enabled && (i.type == Image.Type.Filled || i.fillAmount < 1) => path + " [fill " + F(i.fillAmount) + "]",
+                        Image i when i.enabled && (i.type == Image.Type.Filled || i.fillAmount < 1) => path + " [fill " + F(i.fillAmount) + "]" + Sprite(i),
+                        Image i when i.enabled && i.SpriteSet && i.sprite != null => path + Sprite(i),
                         _ => null
                     };
                     if (line != null) screen.Append('\n').Append(line);

@@ -80,7 +80,9 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
 
         private float _fillAmount = 1;
-        public Sprite sprite { get; set; }
+        private Sprite _sprite;
+        internal bool SpriteSet; // a script chose the sprite while running: `look` shows it
+        public Sprite sprite { get => _sprite; set { _sprite = value; if (Awoken) SpriteSet = true; } }
         public Type type { get; set; }
         public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
     }

@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// A run of the game as the README starts it, in a save folder of its own, driven by console commands.
+public sealed class Play : IDisposable
+{
+    public readonly string SaveDir;
+
+    public Play(string saveDir = null)
+    {
+        SaveDir = saveDir ?? NewSave();
+        Application.SetPersistentDataPath(SaveDir);
+        Program.Start();
+        Host.Log.Clear();
+    }
+
+    // A saved game, as the game writes it: buildings, units and player prefs (e.g. ("TutorialNumber", 9)).
+    public static string NewSave(XML_BuildingsDataRoot buildings = null, XML_UnitsDataRoot units = null, params (string Key, int Value)[] prefs)
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        Application.SetPersistentDataPath(dir);
+        if (buildings != null) XML_Serializer.SaveXml(buildings, dir + "/Buildings data.xml");
+        if (units != null) XML_Serializer.SaveXml(units, dir + "/Units data.xml");
+        foreach (var pref in prefs) PlayerPrefs.SetInt(pref.Key, pref.Value);
+        PlayerPrefs.Save();
+        return dir;
+    }
+
+    // The saved buildings: (type, level) pairs, all finished, producers and storages empty.
+    public static XML_BuildingsDataRoot Town(params (BuildingTypes Type, int Level)[] buildings)
+    {
+        var root = new XML_BuildingsDataRoot();
+        foreach (var (type, level) in buildings)
+        {
+            var name = type.ToString();
+            switch (type)
+            {
+                case BuildingTypes.MainBuilding:
+                case BuildingTypes.Warehouse: root.AddItem(new XML_ResourcesStorageData(name, level, 0, new Resources(0f, 0f))); break;
+                case BuildingTypes.Mine:
+                case BuildingTypes.Sawmill: root.AddItem(new XML_ResourcesProducerData(name, level, 0, 0, 0f)); break;
+                case BuildingTypes.GreatTemple: root.AddItem(new XML_GreatTempleData(name, level, 0, 0f)); break;
+                case BuildingTypes.BuilderHouse:
+                case BuildingTypes.CitizenHouse: root.AddItem(new XML_BuildingData(name, level, 0)); break;
+                default: root.AddItem(new XML_ItemsProducerData(name, level, 0, new Order[0])); break;
+            }
+        }
+        return root;
+    }
+
+    // Runs the commands; returns what the last one showed.
+    public string Do(params string[] commands)
+    {
+        string shown = "";
+        foreach (var command in commands) shown = Host.Execute(command);
+        return shown;
+    }
+
+    public string Look()
+    {
+        return Do("look");
+    }
+
+    public bool Logged(string part)
+    {
+        return Host.Log.Any(line => line.Contains(part));
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+    }
+}
