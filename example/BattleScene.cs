@@ -1,8 +1,8 @@
 // Scene "Battlefield" (build index 2): the battle manager with its twelve panels and placeholders, the
-// controllers, the start, end and surrender panels, the hints of the first battle and the inventory.
+// controllers, the start, end and surrender panels, the battle hints and the inventory for scrolls.
 // The player's units come from UnitsManagerScript's UnitsRoot, the enemies from the location's data; both
-// are put on PlaceholdersRoot/<Side>Place<row><ordinal> (row 1 is the front), e.g.
-// `click PlaceholdersRoot/EnemyPlace11/Goblin(Clone)`, or their panel, e.g. `click EnemyPanel11`.
+// are put on PlaceholdersRoot/<Side>Place<row><ordinal> (row 1 is the front). A target is clicked on the
+// unit, e.g. `click EnemyPlace11/Goblin(Clone)`, or on its panel, e.g. `click EnemyPanel11`.
 using UnityEngine;
 using UnityEngine.UI;
 using Steps = BattleTutorialScript.TutorialSteps;
@@ -23,7 +23,7 @@ public static class BattleScene
         canvas.AddComponent<Canvas>();
         manager.Canvas = canvas;
         manager.BattleMarkers = Ui.Arts("ActiveMarker", "AttackMarker");
-        GameObject front = null;
+        var sides = new[] { Ui.Make("PlayerSide", canvas), Ui.Make("EnemySide", canvas) };
         var places = Ui.Make("PlaceholdersRoot");
         manager.PlaceholdersRoot = places.transform;
         foreach (bool enemy in new[] { false, true })
@@ -32,8 +32,7 @@ public static class BattleScene
                 {
                     string side = enemy ? "Enemy" : "Player", at = "" + row + ordinal;
                     var position = new Vector2(row, ordinal);
-                    var panel = Panel(side + "Panel" + at, canvas, position, enemy);
-                    if (enemy && at == "11") front = panel;
+                    Panel(side + "Panel" + at, sides[enemy ? 1 : 0], position, enemy);
                     var place = Ui.Add<BattlePositionPlaceholderScript>(side + "Place" + at, places);
                     place.BattlePosition = position;
                     place.IsDefender = enemy;
@@ -62,21 +61,21 @@ public static class BattleScene
         end.RewardPanel = Reward("End", end.gameObject, out end.GoldText, out end.WoodText);
         Ui.Btn("HomeButton", end.gameObject, player.GoHome);
 
-        // The hints of the first battle: the text panel, and a pointer at the control each hint speaks of.
+        // The hints (first battle; surrender and range later): the text panel, and a pointer at the control each hint speaks of.
         tutorial.TutorialPanel = Ui.Panel("TutorialPanel", canvas).AddComponent<TutorialPanelScript>();
         Ui.Label("TutorialText", tutorial.TutorialPanel.gameObject).gameObject.AddComponent<RectTransform>();
-        Hint(Steps.Attack, front);
+        Hint(Steps.Attack, sides[1]);
         Hint(Steps.Block, defence.gameObject);
         Hint(Steps.Wait, wait.gameObject);
-        Hint(Steps.Death, front);
+        Hint(Steps.Death, sides[1]);
         Hint(Steps.Surrender, surrenderButton.gameObject);
         Hint(Steps.Range, defence.gameObject);
     }
 
     // A battle panel: a button showing the unit at (row, ordinal) of its side, its HP and markers.
-    private static GameObject Panel(string name, GameObject canvas, Vector2 position, bool enemy)
+    private static void Panel(string name, GameObject side, Vector2 position, bool enemy)
     {
-        var go = Ui.Btn(name, canvas).gameObject;
+        var go = Ui.Btn(name, side).gameObject;
         var panel = go.AddComponent<BattlePanelScript>();
         panel.RepresentedPosition = position;
         panel.IsDefence = enemy;
@@ -84,18 +83,19 @@ public static class BattleScene
         panel.MarkerImage = Ui.Img("Marker", go);
         panel.HpbarImage = Ui.Img("HpLost", go);
         panel.HpText = Ui.Label("Hp", go);
-        panel.DeathImage = Ui.Img("Dead", go, null, false).gameObject;
+        panel.DeathImage = Ui.Label("Dead", go, "dead").gameObject;
+        panel.DeathImage.SetActive(false);
         panel.ExpGainedPanel = Ui.Make("Exp", go, false);
         Ui.Label("ExpText", panel.ExpGainedPanel);
         panel.DamageIndicator = Ui.Add<DamageIndicatorScript>("Damage", go, false);
         panel.DamageIndicator.TextField = Ui.Label("DamageText", panel.DamageIndicator.gameObject);
-        return go;
     }
 
     // A reward panel with gold and wood, each text in a box of its own (the scripts hide the box).
     private static GameObject Reward(string prefix, GameObject parent, out Text gold, out Text wood)
     {
         var reward = Ui.Make(prefix + "Reward", parent);
+        Ui.Label(prefix + "RewardTitle", reward, "", "Reward");
         gold = Ui.Label(prefix + "Gold", Ui.Make(prefix + "GoldBox", reward));
         wood = Ui.Label(prefix + "Wood", Ui.Make(prefix + "WoodBox", reward));
         return reward;
@@ -103,6 +103,6 @@ public static class BattleScene
 
     private static void Hint(Steps step, GameObject control)
     {
-        Ui.Img("Hint" + step, control).gameObject.AddComponent<BattleTutorialElement>().TutorialStep = step;
+        Ui.Label("Hint" + step, control, "<- here").gameObject.AddComponent<BattleTutorialElement>().TutorialStep = step;
     }
 }

@@ -40,7 +40,7 @@ public static class MainScene
         units.UnitPrefabs = Prefabs.Units();
         units.UnitImages = Prefabs.UnitImages();
         units.UnitSmallImages = Prefabs.UnitSmallImages();
-        units.UnitsRoot = Ui.Make("UnitsRoot", units.gameObject).transform;
+        units.UnitsRoot = Ui.Make("UnitsRoot", units.gameObject, false).transform;
         Prefabs.CameraRig();
         var build = Ui.Add<BuildManagerScript>("BuildManager", null);
         build.XmlDescription = Data.Buildings;
