@@ -65,7 +65,7 @@ public static class MainScene
         ui.LocationSprites = Ui.Arts("LocationCompleted", "LocationAvailable", "LocationLocked");
         ui.BuildingMenuButtonSprites = Ui.Arts("InfoIcon", "ShopIcon", "CollectIcon", "BoostIcon", "UpgradeIcon");
         ui.QuestSprites = Ui.Arts("QuestActive", "QuestDone");
-        Lit(Ui.Btn("BuildButton", bar, ui.OnBuildClick).gameObject, S(0, 0), S(2, 0), S(3, 0), S(8, 0), S(11, 0));
+        Ui.Lighter(Ui.Btn("BuildButton", bar, ui.OnBuildClick).gameObject, S(0, 0), S(2, 0), S(3, 0), S(8, 0), S(11, 0));
         Ui.Btn("MenuButton", bar, ui.LoadMenu);
         Ui.Btn("CameraHome", bar, () => OrbitCamScript.Instance.ToDefault());
     }
@@ -104,7 +104,7 @@ public static class MainScene
         }
         buy.InfoButton = Ui.Btn("InfoButton", item);
         buy.BuyButton = Ui.Btn("BuyButton", item);
-        Lit(buy.BuyButton.gameObject);
+        Ui.Lighter(buy.BuyButton.gameObject);
         return item;
     }
 
@@ -128,7 +128,7 @@ public static class MainScene
         temple.TempleUnitPrefab = Cached(ref _templeUnit, TempleUnit);
         temple.CrystalsText = Ui.Label("ResCrystals", panel);
         temple.AccelerateButton = Ui.Btn("AccelerateRes", panel, temple.AccelerateRes);
-        Lit(Ui.Btn("HealAll", panel, temple.HealAll).gameObject, S(9, 5));
+        Ui.Lighter(Ui.Btn("HealAll", panel, temple.HealAll).gameObject, S(9, 5));
         Ui.Btn("ResAll", panel, temple.ResAll);
         Close(ui, panel, "CloseTemple");
         return panel;
@@ -190,7 +190,7 @@ public static class MainScene
         upgrade.ResourcesPanel = Ui.Make("UpgradeCost", panel).transform;
         upgrade.RequirementsPanel = Ui.Make("UpgradeRequirements", panel).transform;
         upgrade.UpgradeButton = Ui.Btn("UpgradeBuilding", panel);
-        Lit(upgrade.UpgradeButton.gameObject, S(7, 0), S(7, 1), S(10, 0));
+        Ui.Lighter(upgrade.UpgradeButton.gameObject, S(7, 0), S(7, 1), S(10, 0));
         upgrade.ResourceIndPref = Cached(ref _resourceInd, () => Indicator("Resource", true));
         upgrade.ReqIndPref = Cached(ref _reqInd, () => Indicator("Requirement", false));
         Close(ui, panel, "CloseUpgrade");
@@ -217,7 +217,7 @@ public static class MainScene
         button.AddComponent<Button>().image = image;
         Ui.Img("Frame", button);
         Ui.Img("Icon", button);
-        Lit(button);
+        Ui.Lighter(button);
         return button;
     }
 
@@ -260,13 +260,5 @@ public static class MainScene
     private static Vector2 S(int quest, int step)
     {
         return new Vector2(quest, step);
-    }
-
-    // Lit at the given quest steps (the scripts add steps to the items' and menu buttons'); the control stays usable.
-    private static void Lit(GameObject control, params Vector2[] steps)
-    {
-        var lighter = Ui.Lighter(control, steps);
-        lighter.DontDisable = true;
-        Ui.Label("Hint", lighter.gameObject, "<- here");
     }
 }

@@ -23,6 +23,8 @@ public static class MenuScene
         music.Icon = Ui.Img("MusicIcon", music.gameObject);
         music.Slider = Ui.Slide("MusicSlider", menu.SettingsPanel);
         music.Slider.onValueChanged.AddListener(v => music.OnValueChange());
+        Ui.Btn("PauseAudio", menu.SettingsPanel, () => SoundManager.Instance.PauseAllAudio());
+        Ui.Btn("ResumeAudio", menu.SettingsPanel, () => SoundManager.Instance.ResumePausedAudio());
         Ui.Btn("CloseSettings", menu.SettingsPanel, menu.OnCloseSettings);
     }
 }

@@ -13,23 +13,23 @@ public static class PlayerPanels
     {
         var bar = TopBar(canvas);
         ui.UnitsPanel = Units(ui, canvas);
-        Lit(Ui.Btn("UnitsButton", bar, ui.OnUnitsClick).gameObject, S(1, 0), S(4, 1), S(9, 3));
+        Ui.Lighter(Ui.Btn("UnitsButton", bar, ui.OnUnitsClick).gameObject, S(1, 0), S(4, 1), S(9, 3));
         ui.Map = Map(ui, canvas);
         var map = Ui.Btn("MapButton", bar, ui.ShowMap);
         map.gameObject.AddComponent<MapButtonScript>().MapEnabledStates = new[]
         {   // (quest, step, last location): the quest steps won by a battle, and the locations they ask for.
             new Vector3(1, 1, 0), new Vector3(4, 2, 1), new Vector3(9, 4, 2), new Vector3(12, 1, 6)
         };
-        Lit(map.gameObject, S(1, 1), S(4, 2), S(9, 4), S(12, 1));
+        Ui.Lighter(map.gameObject, S(1, 1), S(4, 2), S(9, 4), S(12, 1));
 
         ui.InventoryPanel = Inventory(canvas, out var closeInventory, out var useScroll);
         closeInventory.onClick.RemoveAllListeners();
         closeInventory.onClick.AddListener(() => ui.ClosePanel(ui.InventoryPanel));
-        Lit(useScroll.gameObject, S(9, 1));
-        Lit(Ui.Btn("InventoryButton", bar, ui.ShowInventory).gameObject, S(9, 1));
+        Ui.Lighter(useScroll.gameObject, S(9, 1));
+        Ui.Lighter(Ui.Btn("InventoryButton", bar, ui.ShowInventory).gameObject, S(9, 1));
 
         ui.QuestPanel = Quests(ui, canvas);
-        Lit(Ui.Btn("QuestsButton", bar, ui.ShowQuestPanel).gameObject, S(3, 1));
+        Ui.Lighter(Ui.Btn("QuestsButton", bar, ui.ShowQuestPanel).gameObject, S(3, 1));
 
         ui.TutorialPanel = Ui.Panel("TutorialPanel", canvas);
         ui.TutorialPanel.AddComponent<TutorialPanelScript>();
@@ -152,7 +152,7 @@ public static class PlayerPanels
         Ui.Btn("CloseUnitInfo", info.gameObject, units.CloseInfoPanel);
 
         units.CloseButton = Ui.Btn("CloseUnits", go, () => ui.ClosePanel(go)).gameObject;
-        Lit(Ui.Btn("Submit", go, units.Submit).gameObject, S(1, 0), S(4, 1));
+        Ui.Lighter(Ui.Btn("Submit", go, units.Submit).gameObject, S(1, 0), S(4, 1));
 
         // The first squad's hints (quest 1 only): the drag animation, hidden on a touch of a unit, and a note.
         units.TutorialAnimation = Ui.Img("DragHint", go).gameObject;
@@ -185,7 +185,7 @@ public static class PlayerPanels
             indicator.LocButton = loc;
             indicator.LocImage = loc.image;
             indicator.LocLabel = Ui.Label("Location" + (i + 1) + "Name", loc.gameObject);
-            if (i < 3) Lit(loc.gameObject, new[] { S(1, 1), S(4, 2), S(9, 4) }[i]);
+            if (i < 3) Ui.Lighter(loc.gameObject, new[] { S(1, 1), S(4, 2), S(9, 4) }[i]);
         }
         Ui.Btn("CloseMap", go, () => ui.ClosePanel(go));
         return go;
@@ -222,13 +222,5 @@ public static class PlayerPanels
     private static Vector2 S(int quest, int step)
     {
         return new Vector2(quest, step);
-    }
-
-    // Lit at the given quest steps ("<- here" on look); the control stays usable at the others.
-    private static void Lit(GameObject control, params Vector2[] steps)
-    {
-        var lighter = Ui.Lighter(control, steps);
-        lighter.DontDisable = true;
-        Ui.Label("Hint", lighter.gameObject, "<- here");
     }
 }

@@ -94,12 +94,15 @@ public static class Ui
         info.SetValue(target, value);
     }
 
-    // Highlights a control for the quest steps given as (quest, step) pairs.
+    // Highlights a control ("<- here" on look) at the quest steps given as (quest, step) pairs; the control
+    // stays usable at the other steps.
     public static TutorialLighter Lighter(GameObject control, params Vector2[] steps)
     {
         var lighter = Add<TutorialLighter>("Lighter", control);
         Set(lighter, "_stepIds", steps);
         Set(lighter, "_linkedControl", control);
+        lighter.DontDisable = true;
+        Label("Hint", lighter.gameObject, "<- here");
         return lighter;
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity player: the frame loop, and the console that is the player's screen and fingers.
 // One command a line (a path holding spaces goes in double quotes):
-//   look                        the active scene, then every active object's Text ("PATH: text"), Button
+//   look                        the active scene, then every active object's Text ("PATH: text", with
+//                               "[color R G B]" where it is not white), Button
 //                               ("PATH [button]" or "[button, not interactable]"), Slider ("PATH [slider 0.50]")
 //                               filled Image ("PATH [fill 0.50]") and Image whose sprite a script chose
 //                               ("PATH [sprite NAME]"), in hierarchy order
@@ -207,6 +208,9 @@ namespace UnityEngine
 
         private static string Sprite(Image image) => image.SpriteSet && image.sprite != null ? " [sprite " + image.sprite.name + "]" : "";
 
+        // A text coloured other than white, as the scripts mark a missing resource in red.
+        private static string Tint(Color c) => c.r == 1 && c.g == 1 && c.b == 1 ? "" : " [color " + F(c.r) + " " + F(c.g) + " " + F(c.b) + "]";
+
         private static string F(float value) => value.ToString("0.00", CultureInfo.InvariantCulture);
 
         private static string Look()
@@ -217,7 +221,7 @@ namespace UnityEngine
                 {
                     var line = c switch
                     {
-                        Text t when t.enabled && !string.IsNullOrWhiteSpace(t.text) => path + ": " + t.text.Trim().Replace("\r", "").Replace("\n", " | "),
+                        Text t when t.enabled && !string.IsNullOrWhiteSpace(t.text) => path + ": " + t.text.Trim().Replace("\r", "").Replace("\n", " | ") + Tint(t.color),
                         Button b when b.enabled => path + (b.interactable ? " [button]" : " [button, not interactable]"),
                         Slider s when s.enabled => path + " [slider " + F(s.value) + "]",
                         Image i when i.enabled && (i.type == Image.Type.Filled || i.fillAmount < 1) => path + " [fill " + F(i.fillAmount) + "]" + Sprite(i),

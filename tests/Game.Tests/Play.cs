@@ -51,6 +51,7 @@ public sealed class Play : IDisposable
                 default: root.AddItem(new XML_ItemsProducerData(name, level, 0, new Order[0])); break;
             }
         }
+        foreach (var b in root.Buildings) b.State = BuildingScript.BuildingState.Normal;
         return root;
     }
 

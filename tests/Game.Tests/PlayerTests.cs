@@ -182,7 +182,7 @@ public class PlayerTests
 
         shown = See(p, "click ResAll");  // gold for one of the two
         Shows(shown, "TopBar/Gold: 50", "ResCrystals: 2", "ResContainer/TempleUnit(Clone)#1/Resurrection [fill 1.00]",
-            "ResContainer/TempleUnit(Clone)#2/Price/Gold: 100");
+            "ResContainer/TempleUnit(Clone)#2/Price/Gold: 100 [color 1.00 0.00 0.00]");
         Lacks(shown, "ResContainer/TempleUnit(Clone)#1/Price");
 
         const string Alive = @"Free\d+/UnitImage\(Clone\)/Hp: 30\r?$";

@@ -465,6 +465,7 @@ public class TutorialManagerScript : MonoBehaviour
 
     public void OnFightFailed()
     {
+        if (!IsTutorial) return;
         if (Number == 9)
         {
             MapManagerScript.Instance.CurrentLocationIndex++;
