@@ -73,13 +73,15 @@ public class DataTests
         }
     }
 
-    // The keys that src/ and example/ name in code: GetText("..."), step keys and TextKey labels.
+    // The keys that src/ and example/ name in code: GetText("..."), step keys and the scenes' localized labels
+    // (Ui.Label(name, parent, "", key)).
     private static string[] CodeKeys()
     {
         var root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
         var code = string.Concat(new[] { "src", "example" }.SelectMany(d => Directory.GetFiles(Path.Combine(root, d), "*.cs", SearchOption.AllDirectories)).Select(File.ReadAllText));
-        return Regex.Matches(code, "GetText\\(\"(\\w+)\"\\)|TutorialStep\\(\\d+, \"(\\w+)\"|, key: \"(\\w+)\"")
-            .Select(m => m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value)
+        var labels = Regex.Matches(code, "Label\\([^;]*?, \"\", ([^;]*)\\);").SelectMany(m => Regex.Matches(m.Groups[1].Value, "\"(\\w+)\"")).Select(m => m.Groups[1].Value);
+        return Regex.Matches(code, "GetText\\(\"(\\w+)\"\\)|TutorialStep\\(\\d+, \"(\\w+)\"")
+            .Select(m => m.Groups[1].Value + m.Groups[2].Value).Concat(labels)
             .Concat(Enumerable.Range(0, 13).Select(i => "Quest" + i)).ToArray();
     }
 }
