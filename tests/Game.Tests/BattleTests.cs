@@ -254,4 +254,17 @@ public class BattleTests
             Assert.True(units[i].IsDead ? units[i].Hp == 0 && !units[i].IsInSquad : units[i].Hp == before[i] / 2 && units[i].IsInSquad);
         Assert.Equal(-1, TutorialManagerScript.Number);  // a finished quest chain stays finished
     }
+
+    [Fact]
+    public void AWinAtTheSeventhLocationEndsTheQuestChain()
+    {
+        var root = new XML_UnitsDataRoot();
+        root.AddItem(U(Squire, 5, 200, 1, 1));
+        using var p = new Play(Play.NewSave(Play.Town((BuildingTypes.MainBuilding, 0)), root,
+            ("TutorialNumber", 12), ("TutorialStep", 1), ("CurrentLocation", 6)));
+        p.Do("click Play", "wait 1", "click TutorialOk", "click MapButton", "click Location2", "wait 1", "click StartButton", "wait 1");
+        foreach (var enemy in M.AgentsList.Where(a => !a.IsPlayer).ToArray()) enemy.TakeDamage(1000, 1, UnitsSourceTypes.Weapon);
+        p.Do("wait 2", "click HomeButton", "wait 1");
+        Assert.Equal((7, -1), (MapManagerScript.Instance.CurrentLocationIndex, TutorialManagerScript.Number));
+    }
 }
