@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 using static UnitTypes;
 
 // The battle (J19): a fight from the map to the town, and the rules it rests on, read from the Battlefield's agents.
@@ -9,17 +10,10 @@ public class BattleTests
 {
     private static BattleManagerScript M => BattleManagerScript.Instance;
 
-    private static XML_UnitData U(UnitTypes type, int level, float hp, int row, int ordinal, float exp = 0)
-    {
-        return new XML_UnitData(type, level, exp, hp) { IsInSquad = true, BattlePosition = new Vector2(row, ordinal) };
-    }
-
     // A town (its hall at the given level) with the squad, its map opened on the location, the battle loaded.
     private static Play Battle(int location, int hall, (string, int)[] prefs, params XML_UnitData[] units)
     {
-        var root = new XML_UnitsDataRoot();
-        foreach (var unit in units) root.AddItem(unit);
-        var p = new Play(Play.NewSave(Play.Town((BuildingTypes.MainBuilding, hall)), root,
+        var p = new Play(Play.NewSave(Play.Town((BuildingTypes.MainBuilding, hall)), Units(units),
             prefs.Concat(new[] { ("TutorialNumber", -1), ("CurrentLocation", location) }).ToArray()));
         p.Do("click Play", "wait 1", "click MapButton", "click Location" + (location % 5 + 1), "wait 1");
         Assert.Equal("Battlefield", SceneManager.GetActiveScene().name);
@@ -42,17 +36,11 @@ public class BattleTests
         return targets == null ? "none" : string.Join(" ", targets.Select(a => (a.IsPlayer ? "P" : "E") + a.RowIndex + a.OrdinalNumber).OrderBy(s => s));
     }
 
-    private static void Shows(string shown, params string[] lines)
-    {
-        var all = shown.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
-        foreach (var line in lines) Assert.True(all.Any(l => l.EndsWith(line)), "not shown: " + line + "\n" + shown);
-    }
-
     [Fact] // J19
     public void AFightFromTheMapIsWonAndItsRewardExperienceAndNextLocationReachTheTown()
     {
         Random.InitState(19);
-        using var p = Battle(0, U(Squire, 3, 54, 1, 1, 40));
+        using var p = Battle(0, Unit(Squire, 3, 54, 1, 1, 40));
         Shows(p.Look(), "LocationLabel: Wolf glade", "StartGold: 300", "StartWood: 300", "StartButton [button]",
             "EnemyPanel10/Unit [sprite WolfSmall]", "EnemyPanel12/Hp: 18", "PlayerPanel11/Hp: 54");
 
@@ -83,7 +71,7 @@ public class BattleTests
     [Fact]
     public void TurnsGoByInitiativeThenRollAndTheWaitingComeLastSlowestFirst()
     {
-        using var p = Battle(0, U(Archer, 1, 22, 0, 1), U(Squire, 1, 45, 1, 0), U(Militia, 1, 30, 1, 1), U(Militia, 1, 30, 1, 2));
+        using var p = Battle(0, Unit(Archer, 1, 22, 0, 1), Unit(Squire, 1, 45, 1, 0), Unit(Militia, 1, 30, 1, 1), Unit(Militia, 1, 30, 1, 2));
         p.Do("click StartButton");  // two wolves of initiative 60: the higher roll first
         var wolves = M.AgentsList.FindAll(a => !a.IsPlayer);
         Assert.Same(wolves.OrderByDescending(a => a.RolledNumber).First(), M.CurrentAgent);
@@ -115,8 +103,8 @@ public class BattleTests
     [Fact]
     public void TargetsFollowRowsAndOrdinalsRangeReachesAllAndTheHealerItsOwnSide()
     {   // goblins at 10 and 12, a goblin archer at 01
-        using var p = Battle(2, U(Militia, 1, 30, 1, 0), U(Squire, 1, 45, 1, 1), U(Militia, 1, 30, 1, 2),
-            U(Militia, 1, 30, 0, 0), U(Healer, 1, 20, 0, 1), U(Archer, 1, 22, 0, 2));
+        using var p = Battle(2, Unit(Militia, 1, 30, 1, 0), Unit(Squire, 1, 45, 1, 1), Unit(Militia, 1, 30, 1, 2),
+            Unit(Militia, 1, 30, 0, 0), Unit(Healer, 1, 20, 0, 1), Unit(Archer, 1, 22, 0, 2));
         Assert.Equal("none", Targets(true, 0, 0));  // melee behind its own front row
         Assert.Equal("E10 E12", Targets(true, 1, 1));  // the middle reaches the whole row
         Assert.Equal("E10", Targets(true, 1, 0));  // a flank its neighbours
@@ -140,7 +128,7 @@ public class BattleTests
     [Fact]
     public void AHitLosesTheArmourIsHalvedInDefenceAndAMissOrImmunitySparesTheUnit()
     {   // a wolf (armour 0), a goblin (1), a wolf; the squire (2) and the town hall at level 2 (+2 for the player's units)
-        using var p = Battle(1, 2, new (string, int)[0], U(Squire, 1, 45, 1, 1));
+        using var p = Battle(1, 2, new (string, int)[0], Unit(Squire, 1, 45, 1, 1));
         BattleAgentScript wolf = A(false, 1, 0), goblin = A(false, 1, 1), squire = A(true, 1, 1);
         wolf.TakeDamage(7, 1, UnitsSourceTypes.Weapon);
         goblin.TakeDamage(7, 1, UnitsSourceTypes.Weapon);
@@ -168,7 +156,7 @@ public class BattleTests
     [Fact]
     public void AnElderBlocksTheFirstAirAttackWhetherWeaponOrSpellAndLightningStrikesEveryEnemy()
     {   // goblins, a wolf, a goblin archer between two goblin elders (defence: air, armour 1)
-        using var p = Battle(7, 0, new[] { ("Lightning", 2) }, U(Squire, 5, 63, 1, 1));
+        using var p = Battle(7, 0, new[] { ("Lightning", 2) }, Unit(Squire, 5, 63, 1, 1));
         p.Do("click StartButton", "wait 2");
         Assert.Equal(Squire, Type(M.CurrentAgent));
         BattleAgentScript elder = A(false, 0, 0), other = A(false, 0, 2);
@@ -188,7 +176,7 @@ public class BattleTests
     [Fact]
     public void AHealerHealsItsOwnSideUpToItsHealthAndNotTheEnemy()
     {   // the wolves strike the militia; the squire defends; the healer's turn
-        using var p = Battle(0, U(Squire, 1, 45, 1, 0), U(Militia, 1, 10, 1, 1), U(Healer, 1, 20, 0, 1));
+        using var p = Battle(0, Unit(Squire, 1, 45, 1, 0), Unit(Militia, 1, 10, 1, 1), Unit(Healer, 1, 20, 0, 1));
         p.Do("click StartButton", "wait 1", "click DefenceButton", "wait 1");
         BattleAgentScript healer = A(true, 0, 1), militia = A(true, 1, 1);
         Assert.Same(healer, M.CurrentAgent);
@@ -209,7 +197,7 @@ public class BattleTests
     [Fact]
     public void AWinSharesTheEnemiesExperienceAndLevelsCarryOverUpToFive()
     {   // two wolves give 10 each, shared by two militias (a level takes 20)
-        using var p = Battle(0, U(Militia, 1, 30, 1, 0, 15), U(Militia, 4, 39, 1, 2));
+        using var p = Battle(0, Unit(Militia, 1, 30, 1, 0, 15), Unit(Militia, 4, 39, 1, 2));
         p.Do("click StartButton", "wait 1");
         foreach (var wolf in M.AgentsList.FindAll(a => !a.IsPlayer)) wolf.TakeSpellDamage(100, UnitsSourceTypes.Weapon);
         Shows(p.Look(), "EndLabel: Victory!", "PlayerPanel10/Exp/ExpText: +10 XP", "PlayerPanel12/Exp/ExpText: +10 XP");
@@ -232,7 +220,7 @@ public class BattleTests
     [Fact]
     public void ALossByDeathOrSurrenderGivesNothingAndHalvesOrDropsTheSquad()
     {
-        using (var p = Battle(0, U(Militia, 1, 30, 1, 1)))
+        using (var p = Battle(0, Unit(Militia, 1, 30, 1, 1)))
         {
             p.Do("click StartButton", "wait 1");
             A(true, 1, 1).TakeDamage(100, 1, UnitsSourceTypes.Weapon);
@@ -245,7 +233,7 @@ public class BattleTests
             Assert.Equal((0f, false), (saved.Hp, saved.IsInSquad));
         }
 
-        using var q = Battle(0, U(Squire, 1, 45, 1, 0), U(Militia, 1, 30, 1, 1), U(Militia, 1, 30, 1, 2));
+        using var q = Battle(0, Unit(Squire, 1, 45, 1, 0), Unit(Militia, 1, 30, 1, 1), Unit(Militia, 1, 30, 1, 2));
         q.Do("click StartButton", "wait 1");
         var units = UnitsManagerScript.Instance.GetBattleUnits();
         var before = units.Select(u => u.Hp).ToArray();
@@ -258,9 +246,7 @@ public class BattleTests
     [Fact]
     public void AWinAtTheSeventhLocationEndsTheQuestChain()
     {
-        var root = new XML_UnitsDataRoot();
-        root.AddItem(U(Squire, 5, 200, 1, 1));
-        using var p = new Play(Play.NewSave(Play.Town((BuildingTypes.MainBuilding, 0)), root,
+        using var p = new Play(Play.NewSave(Play.Town((BuildingTypes.MainBuilding, 0)), Units(Unit(Squire, 5, 200, 1, 1)),
             ("TutorialNumber", 12), ("TutorialStep", 1), ("CurrentLocation", 6)));
         p.Do("click Play", "wait 1", "click TutorialOk", "click MapButton", "click Location2", "wait 1", "click StartButton", "wait 1");
         foreach (var enemy in M.AgentsList.Where(a => !a.IsPlayer).ToArray()) enemy.TakeDamage(1000, 1, UnitsSourceTypes.Weapon);

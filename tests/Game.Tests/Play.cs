@@ -32,6 +32,29 @@ public sealed class Play : IDisposable
         return dir;
     }
 
+    // A saved unit, in the squad at (row, ordinal) where a row is given.
+    public static XML_UnitData Unit(UnitTypes type, int level, float hp, int row = -1, int ordinal = 0, float exp = 0)
+    {
+        var unit = new XML_UnitData(type, level, exp, hp);
+        unit.IsInSquad = row >= 0;
+        if (unit.IsInSquad) unit.BattlePosition = new Vector2(row, ordinal);
+        return unit;
+    }
+
+    public static XML_UnitsDataRoot Units(params XML_UnitData[] units)
+    {
+        var root = new XML_UnitsDataRoot();
+        foreach (var unit in units) root.AddItem(unit);
+        return root;
+    }
+
+    // Each line ends one line of what was shown (a path's end and its text, sprite or state).
+    public static void Shows(string shown, params string[] lines)
+    {
+        var all = shown.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+        foreach (var line in lines) Assert.True(all.Any(l => l.EndsWith(line)), "not shown: " + line + "\n" + shown);
+    }
+
     // The saved buildings: (type, level) pairs, all finished, producers and storages empty.
     public static XML_BuildingsDataRoot Town(params (BuildingTypes Type, int Level)[] buildings)
     {

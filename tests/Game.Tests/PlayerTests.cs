@@ -3,26 +3,12 @@ using System.Net.NetworkInformation;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The player's panels of the town (J11-J16): inventory, squad, great temple, map, quests and the rate panel.
 public class PlayerTests
 {
     private static readonly (string, int) NoQuest = ("TutorialNumber", -1);
-
-    private static XML_UnitData U(UnitTypes type, int level, float hp, int row = -1, int ordinal = 0)
-    {
-        var unit = new XML_UnitData(type, level, 0, hp);
-        unit.IsInSquad = row >= 0;
-        if (unit.IsInSquad) unit.BattlePosition = new Vector2(row, ordinal);
-        return unit;
-    }
-
-    private static XML_UnitsDataRoot Units(params XML_UnitData[] units)
-    {
-        var root = new XML_UnitsDataRoot();
-        foreach (var unit in units) root.AddItem(unit);
-        return root;
-    }
 
     private static XML_BuildingsDataRoot Town(params BuildingTypes[] types)
     {
@@ -43,13 +29,6 @@ public class PlayerTests
         return p.Do(commands.Append("look").ToArray());
     }
 
-    // Each line ends one line of what was shown (a path's end and its text, sprite or state).
-    private static void Shows(string shown, params string[] lines)
-    {
-        var all = shown.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
-        foreach (var line in lines) Assert.True(all.Any(l => l.EndsWith(line)), "not shown: " + line + "\n" + shown);
-    }
-
     private static int Count(string shown, string pattern)
     {
         return Regex.Matches(shown, pattern, RegexOptions.Multiline).Count;
@@ -63,7 +42,7 @@ public class PlayerTests
     [Fact] // J11
     public void InventoryListsItemsAndAScrollPutsItsEffectOnTheSquad()
     {
-        using var p = Start(Town(), Units(U(UnitTypes.Squire, 1, 45, 1, 0), U(UnitTypes.Militia, 1, 30)),
+        using var p = Start(Town(), Units(Unit(UnitTypes.Squire, 1, 45, 1, 0), Unit(UnitTypes.Militia, 1, 30)),
             NoQuest, ("StoneSkin", 2), ("OneHandedSword", 1));
         var shown = See(p, "click InventoryButton");
         Shows(shown, "Scrolls/Scroll(Clone) [sprite StoneSkinScroll]", "Scrolls/Scroll(Clone)/Count: 2",
@@ -83,7 +62,7 @@ public class PlayerTests
     [Fact]
     public void ABattleSpellIsRefusedInTownAndStrikesEveryEnemyInBattle()
     {
-        using var p = Start(Town(), Units(U(UnitTypes.Squire, 1, 45, 1, 0)), NoQuest, ("Lightning", 1));
+        using var p = Start(Town(), Units(Unit(UnitTypes.Squire, 1, 45, 1, 0)), NoQuest, ("Lightning", 1));
         Shows(See(p, "click InventoryButton", "click Scroll(Clone)"), "ScrollName: Lightning", "UseScroll [button, not interactable]");
         Shows(See(p, "click UseScroll"), "Scroll(Clone)/Count: 1");
 
@@ -100,7 +79,7 @@ public class PlayerTests
     [Fact] // J12
     public void SquadIsDraggedAndSubmittedAndALevelTwoUnitUpgrades()
     {
-        using var p = Start(Town(), Units(U(UnitTypes.Squire, 2, 20, 1, 0), U(UnitTypes.Militia, 2, 30)), NoQuest,
+        using var p = Start(Town(), Units(Unit(UnitTypes.Squire, 2, 20, 1, 0), Unit(UnitTypes.Militia, 2, 30)), NoQuest,
             ("RewardGold", 5000), ("Population", 3), ("OneHandedSword", 1), ("LeatherBreastplate", 1));
         var shown = See(p, "click UnitsButton");
         Shows(shown, "Front1Slot/Front1/UnitImage(Clone) [sprite SquireSmall]", "Front1/UnitImage(Clone)/Hp: 20",
@@ -134,7 +113,7 @@ public class PlayerTests
         };
         foreach (var c in cases)
         {
-            using var p = Start(Town(), Units(U(UnitTypes.Militia, c.Level, 30)), NoQuest, ("RewardGold", c.Gold),
+            using var p = Start(Town(), Units(Unit(UnitTypes.Militia, c.Level, 30)), NoQuest, ("RewardGold", c.Gold),
                 ("Population", 3), ("OneHandedSword", 1), ("LeatherBreastplate", c.Breastplate));
             var shown = See(p, "click UnitsButton", "click Free1/UnitImage(Clone)");
             Shows(shown, "UpgradeUnit [button, not interactable]");
@@ -148,7 +127,7 @@ public class PlayerTests
     [Fact] // J13
     public void GreatTempleHealsResurrectsAndSpeedsUpForCrystals()
     {
-        using var p = Start(Town(BuildingTypes.GreatTemple), Units(U(UnitTypes.Squire, 2, 20, 1, 0), U(UnitTypes.Militia, 1, 0)),
+        using var p = Start(Town(BuildingTypes.GreatTemple), Units(Unit(UnitTypes.Squire, 2, 20, 1, 0), Unit(UnitTypes.Militia, 1, 0)),
             NoQuest, ("RewardGold", 5000));
         var shown = See(p, "click GreatTemple(Clone)", "click MenuItem(Clone)#2");
         Shows(shown, "HealContainer/TempleUnit(Clone)#1/UnitImage [sprite SquireSmall]", "HealContainer/TempleUnit(Clone)#1/Hp: 20",
@@ -174,7 +153,7 @@ public class PlayerTests
     public void HealAllAndResAllChargeEachUnitWhileGoldLastsAndResurrectionEndsOnItsTimer()
     {
         using var p = Start(Town(BuildingTypes.GreatTemple),
-            Units(U(UnitTypes.Militia, 1, 10), U(UnitTypes.Militia, 1, 20), U(UnitTypes.Militia, 1, 0), U(UnitTypes.Militia, 1, 0)),
+            Units(Unit(UnitTypes.Militia, 1, 10), Unit(UnitTypes.Militia, 1, 20), Unit(UnitTypes.Militia, 1, 0), Unit(UnitTypes.Militia, 1, 0)),
             NoQuest, ("RewardGold", 250));
         var shown = See(p, "click GreatTemple(Clone)", "click MenuItem(Clone)#2", "click HealAll");
         Shows(shown, "TopBar/Gold: 150");
@@ -204,7 +183,7 @@ public class PlayerTests
     [Fact] // J14
     public void MapWarnsWithoutSquadShowsLocationStatesAndStartsTheAvailableBattle()
     {
-        using var p = Start(Town(), Units(U(UnitTypes.Militia, 1, 30)), NoQuest, ("CurrentLocation", 1));
+        using var p = Start(Town(), Units(Unit(UnitTypes.Militia, 1, 30)), NoQuest, ("CurrentLocation", 1));
         Shows(See(p, "click MapButton"), "WarningText: Put units into the squad first.");
 
         p.Do("click WarningOk", "click UnitsButton", "drag Free1/UnitImage(Clone) Front2", "click Submit");
@@ -224,12 +203,12 @@ public class PlayerTests
     {
         foreach (var (number, step, on) in new[] { (4, 1, false), (4, 2, true), (-1, 0, true) })
         {
-            using var p = Start(Town(), Units(U(UnitTypes.Militia, 1, 30, 1, 1)), ("TutorialNumber", number), ("TutorialStep", step),
+            using var p = Start(Town(), Units(Unit(UnitTypes.Militia, 1, 30, 1, 1)), ("TutorialNumber", number), ("TutorialStep", step),
                 ("CurrentLocation", 1));
             Shows(p.Look(), "TopBar/MapButton [button" + (on ? "]" : ", not interactable]"));
         }
 
-        using var q = Start(Town(), Units(U(UnitTypes.Militia, 1, 30, 1, 1)), NoQuest, ("CurrentLocation", 6));
+        using var q = Start(Town(), Units(Unit(UnitTypes.Militia, 1, 30, 1, 1)), NoQuest, ("CurrentLocation", 6));
         Shows(See(q, "click MapButton"), "Location1 [sprite LocationCompleted]", "Location1Name: Goblin camp",
             "Location2 [sprite LocationAvailable]", "Location2Name: Burnt village", "Location3 [sprite LocationLocked]");
         Shows(See(q, "click Location2", "wait 1"), "Scene: Battlefield", "LocationLabel: Burnt village");
@@ -274,7 +253,7 @@ public class PlayerTests
     [Fact]
     public void ALostFightStepsTheQuestBackAndQuestFourHealsAndEmptiesTheSquad()
     {
-        using var p = Start(Town(), Units(U(UnitTypes.Militia, 1, 30, 1, 0), U(UnitTypes.Militia, 1, 30, 1, 1), U(UnitTypes.Militia, 1, 20, 1, 2)),
+        using var p = Start(Town(), Units(Unit(UnitTypes.Militia, 1, 30, 1, 0), Unit(UnitTypes.Militia, 1, 30, 1, 1), Unit(UnitTypes.Militia, 1, 20, 1, 2)),
             ("TutorialNumber", 4), ("TutorialStep", 2), ("CurrentLocation", 1));
         p.Do("click TutorialOk", "click MapButton", "click Location2", "wait 1", "click StartButton", "wait 1");
         Shows(See(p, "click SurrenderButton", "click SurrenderYes", "wait 1"), "EndLabel: Defeat");

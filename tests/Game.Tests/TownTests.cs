@@ -98,9 +98,7 @@ public class TownTests
         ((XML_ResourcesStorageData)town.Buildings[0]).ResourcesCount = new Resources(1200f, 300f);
         town.AddItem(new XML_BuildingData("CitizenHouse", 0, 600f));
         town.AddItem(new XML_GreatTempleData("GreatTemple", 0, 0f, 86000f) { State = Normal });
-        var units = new XML_UnitsDataRoot();
-        units.AddItem(new XML_UnitData(UnitTypes.Militia, 1, 0, 30));
-        using var p = Open(town, units, ("RewardGold", 500), ("Population", 7), ("Crystals", 12), ("LastExitTime", Now - 3600));
+        using var p = Open(town, Play.Units(Play.Unit(UnitTypes.Militia, 1, 30)), ("RewardGold", 500), ("Population", 7), ("Crystals", 12), ("LastExitTime", Now - 3600));
 
         var look = p.Look();
         Assert.Equal("1700", Shown(look, "TopBar/Gold"));
