@@ -11,7 +11,7 @@ public static class PlayerPanels
 
     public static void Build(UIManagerScript ui, GameObject canvas)
     {
-        var bar = TopBar(canvas);
+        var bar = canvas.transform.Find("TopBar").gameObject;  // the town's top bar, made by MainScene
         ui.UnitsPanel = Units(ui, canvas);
         Ui.Lighter(Ui.Btn("UnitsButton", bar, ui.OnUnitsClick).gameObject, S(1, 0), S(4, 1), S(9, 3));
         ui.Map = Map(ui, canvas);
@@ -210,13 +210,6 @@ public static class PlayerPanels
         list.AddComponent<VerticalScrollerScript>().ItemPrefab = _questPref;
         Ui.Btn("CloseQuests", go, () => ui.ClosePanel(go));
         return go;
-    }
-
-    private static GameObject TopBar(GameObject canvas)
-    {
-        for (int i = 0; i < canvas.transform.childCount; i++)
-            if (canvas.transform.GetChild(i).name == "TopBar") return canvas.transform.GetChild(i).gameObject;
-        return Ui.Make("TopBar", canvas);
     }
 
     private static Vector2 S(int quest, int step)
