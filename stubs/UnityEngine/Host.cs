@@ -1,7 +1,8 @@
 // Stand-in for the Unity player: the frame loop, and the console that is the player's screen and fingers.
 // One command a line (a path holding spaces goes in double quotes):
 //   look                        the active scene, then every active object's Text ("PATH: text", with
-//                               "[color R G B]" where it is not white), Button
+//                               "[color R G B]" where it is not white and "[angle A]" where it is turned about
+//                               the vertical axis), the main Camera ("PATH [camera X Y Z, angle A]"), Button
 //                               ("PATH [button]" or "[button, not interactable]"), Slider ("PATH [slider 0.50]")
 //                               filled Image ("PATH [fill 0.50]") and Image whose sprite a script chose
 //                               ("PATH [sprite NAME]"), in hierarchy order
@@ -211,6 +212,10 @@ namespace UnityEngine
         // A text coloured other than white, as the scripts mark a missing resource in red.
         private static string Tint(Color c) => c.r == 1 && c.g == 1 && c.b == 1 ? "" : " [color " + F(c.r) + " " + F(c.g) + " " + F(c.b) + "]";
 
+        // A building's sign turns with the camera: its angle about the vertical axis, in whole degrees.
+        private static string Turn(Transform t) => Angle(t) == 0 ? "" : " [angle " + Angle(t) + "]";
+        private static int Angle(Transform t) => (int)Math.Round(t.rotation.eulerAngles.y) % 360;
+
         private static string F(float value) => value.ToString("0.00", CultureInfo.InvariantCulture);
 
         private static string Look()
@@ -221,7 +226,9 @@ namespace UnityEngine
                 {
                     var line = c switch
                     {
-                        Text t when t.enabled && !string.IsNullOrWhiteSpace(t.text) => path + ": " + t.text.Trim().Replace("\r", "").Replace("\n", " | ") + Tint(t.color),
+                        Text t when t.enabled && !string.IsNullOrWhiteSpace(t.text) => path + ": " + t.text.Trim().Replace("\r", "").Replace("\n", " | ") + Tint(t.color) + Turn(t.transform),
+                        Camera m when m == Camera.main => path + " [camera " + F(m.transform.position.x) + " " + F(m.transform.position.y) + " " +
+                                                          F(m.transform.position.z) + ", angle " + Angle(m.transform) + "]",
                         Button b when b.enabled => path + (b.interactable ? " [button]" : " [button, not interactable]"),
                         Slider s when s.enabled => path + " [slider " + F(s.value) + "]",
                         Image i when i.enabled && (i.type == Image.Type.Filled || i.fillAmount < 1) => path + " [fill " + F(i.fillAmount) + "]" + Sprite(i),

@@ -81,8 +81,8 @@ namespace UnityEngine.UI
 
         private float _fillAmount = 1;
         private Sprite _sprite;
-        internal bool SpriteSet; // a script chose the sprite while running: `look` shows it
-        public Sprite sprite { get => _sprite; set { _sprite = value; if (Awoken) SpriteSet = true; } }
+        internal bool SpriteSet; // a script chose the sprite (not a scene being built): `look` shows it
+        public Sprite sprite { get => _sprite; set { _sprite = value; if (!Engine.Building) SpriteSet = true; } }
         public Type type { get; set; }
         public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
     }

@@ -241,6 +241,16 @@ public class BattleTests
         for (int i = 0; i < units.Count; i++)  // each loses half, or dies by a chance of (100 - initiative) / 200
             Assert.True(units[i].IsDead ? units[i].Hp == 0 && !units[i].IsInSquad : units[i].Hp == before[i] / 2 && units[i].IsInSquad);
         Assert.Equal(-1, TutorialManagerScript.Number);  // a finished quest chain stays finished
+
+        // A surrender that kills the last unit ends the battle once: the quest steps back one step, not two.
+        using var r = new Play(Play.NewSave(Play.Town((BuildingTypes.MainBuilding, 0)), Units(Unit(Squire, 1, 45, 1, 1)),
+            ("TutorialNumber", 1), ("TutorialStep", 1)));
+        r.Do("click Play", "wait 1", "click TutorialOk", "click MapButton", "click Location1", "wait 1", "click StartButton", "wait 1");
+        var squire = UnitsManagerScript.Instance.GetBattleUnits().Single();
+        UnityEngine.Random.InitState(1);  // the first value, 0.249, is under the squire's chance to die, 0.25
+        r.Do("click SurrenderButton", "click SurrenderYes", "wait 1");
+        Assert.True(squire.IsDead);
+        Assert.Equal((1, 0), (TutorialManagerScript.Number, TutorialManagerScript.Step));
     }
 
     [Fact]

@@ -53,7 +53,8 @@ public class BattlePlayerControllerScript : MonoBehaviour {
             u.Surrend();
         }
 
-        BattleManagerScript.Instance.OnEnd(false);
+        if (!BattleManagerScript.Instance.End)
+            BattleManagerScript.Instance.OnEnd(false);
         SoundManager.Instance.PlaySound(SoundManager.SoundName.ButtonClick);
     }
 
