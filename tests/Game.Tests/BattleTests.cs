@@ -13,9 +13,9 @@ public class BattleTests
     // A town (its hall at the given level) with the squad, its map opened on the location, the battle loaded.
     private static Play Battle(int location, int hall, (string, int)[] prefs, params XML_UnitData[] units)
     {
-        var p = new Play(Play.NewSave(Play.Town((BuildingTypes.MainBuilding, hall)), Units(units),
-            prefs.Concat(new[] { ("TutorialNumber", -1), ("CurrentLocation", location) }).ToArray()));
-        p.Do("click Play", "wait 1", "click MapButton", "click Location" + (location % 5 + 1), "wait 1");
+        var p = Start(Play.Town((BuildingTypes.MainBuilding, hall)), Units(units),
+            prefs.Concat(new[] { ("TutorialNumber", -1), ("CurrentLocation", location) }).ToArray());
+        p.Do("click MapButton", "click Location" + (location % 5 + 1), "wait 1");
         Assert.Equal("Battlefield", SceneManager.GetActiveScene().name);
         return p;
     }
@@ -243,11 +243,10 @@ public class BattleTests
         Assert.Equal(-1, TutorialManagerScript.Number);  // a finished quest chain stays finished
 
         // A surrender that kills the last unit ends the battle once: the quest steps back one step, not two.
-        using var r = new Play(Play.NewSave(Play.Town((BuildingTypes.MainBuilding, 0)), Units(Unit(Squire, 1, 45, 1, 1)),
-            ("TutorialNumber", 1), ("TutorialStep", 1)));
-        r.Do("click Play", "wait 1", "click TutorialOk", "click MapButton", "click Location1", "wait 1", "click StartButton", "wait 1");
+        using var r = Start(Play.Town((BuildingTypes.MainBuilding, 0)), Units(Unit(Squire, 1, 45, 1, 1)), ("TutorialNumber", 1), ("TutorialStep", 1));
+        r.Do("click TutorialOk", "click MapButton", "click Location1", "wait 1", "click StartButton", "wait 1");
         var squire = UnitsManagerScript.Instance.GetBattleUnits().Single();
-        UnityEngine.Random.InitState(1);  // the first value, 0.249, is under the squire's chance to die, 0.25
+        Random.InitState(1);  // the first value, 0.249, is under the squire's chance to die, 0.25
         r.Do("click SurrenderButton", "click SurrenderYes", "wait 1");
         Assert.True(squire.IsDead);
         Assert.Equal((1, 0), (TutorialManagerScript.Number, TutorialManagerScript.Step));
@@ -256,9 +255,9 @@ public class BattleTests
     [Fact]
     public void AWinAtTheSeventhLocationEndsTheQuestChain()
     {
-        using var p = new Play(Play.NewSave(Play.Town((BuildingTypes.MainBuilding, 0)), Units(Unit(Squire, 5, 200, 1, 1)),
-            ("TutorialNumber", 12), ("TutorialStep", 1), ("CurrentLocation", 6)));
-        p.Do("click Play", "wait 1", "click TutorialOk", "click MapButton", "click Location2", "wait 1", "click StartButton", "wait 1");
+        using var p = Start(Play.Town((BuildingTypes.MainBuilding, 0)), Units(Unit(Squire, 5, 200, 1, 1)),
+            ("TutorialNumber", 12), ("TutorialStep", 1), ("CurrentLocation", 6));
+        p.Do("click TutorialOk", "click MapButton", "click Location2", "wait 1", "click StartButton", "wait 1");
         foreach (var enemy in M.AgentsList.Where(a => !a.IsPlayer).ToArray()) enemy.TakeDamage(1000, 1, UnitsSourceTypes.Weapon);
         p.Do("wait 2", "click HomeButton", "wait 1");
         Assert.Equal((7, -1), (MapManagerScript.Instance.CurrentLocationIndex, TutorialManagerScript.Number));

@@ -32,6 +32,14 @@ public sealed class Play : IDisposable
         return dir;
     }
 
+    // A saved game, played from the start of MainScene.
+    public static Play Start(XML_BuildingsDataRoot town, XML_UnitsDataRoot units, params (string Key, int Value)[] prefs)
+    {
+        var p = new Play(NewSave(town, units, prefs));
+        p.Do("click Play", "wait 1");
+        return p;
+    }
+
     // A saved unit, in the squad at (row, ordinal) where a row is given.
     public static XML_UnitData Unit(UnitTypes type, int level, float hp, int row = -1, int ordinal = 0, float exp = 0)
     {

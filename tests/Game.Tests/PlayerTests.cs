@@ -15,14 +15,6 @@ public class PlayerTests
         return Play.Town(new[] { BuildingTypes.MainBuilding }.Concat(types).Select(t => (t, 0)).ToArray());
     }
 
-    // A town with a squad, played from the start of MainScene.
-    private static Play Start(XML_BuildingsDataRoot town, XML_UnitsDataRoot units, params (string, int)[] prefs)
-    {
-        var p = new Play(Play.NewSave(town, units, prefs));
-        p.Do("click Play", "wait 1");
-        return p;
-    }
-
     // Runs the commands, then looks.
     private static string See(Play p, params string[] commands)
     {

@@ -19,9 +19,7 @@ public class TownTests
     // A saved town with the quests done, opened from the menu.
     private static Play Open(XML_BuildingsDataRoot town, XML_UnitsDataRoot units = null, params (string, int)[] prefs)
     {
-        var p = new Play(Play.NewSave(town, units, prefs.Append(("TutorialNumber", -1)).ToArray()));
-        p.Do("click Play", "wait 1");
-        return p;
+        return Play.Start(town, units, prefs.Append(("TutorialNumber", -1)).ToArray());
     }
 
     private const string Red = " [color 1.00 0.00 0.00]";
@@ -307,8 +305,8 @@ public class TownTests
     [Fact]
     public void J20_CrystalsQuestStepsAndRatingAreReported()
     {
-        using var p = new Play(Play.NewSave(Play.Town((BuildingTypes.MainBuilding, 2), (BuildingTypes.Mine, 0)), null, ("TutorialNumber", 10), ("TutorialStep", 1)));
-        p.Do("click Play", "wait 1", "click Rate");
+        using var p = Play.Start(Play.Town((BuildingTypes.MainBuilding, 2), (BuildingTypes.Mine, 0)), null, ("TutorialNumber", 10), ("TutorialStep", 1));
+        p.Do("click Rate");
         Assert.True(p.Logged("Metrica: RateEvent"));
         Assert.True(p.Logged("Metrica: TutorialEvent 10 1"));
         p.Do("click Mine(Clone)", "click Boost");
