@@ -52,7 +52,7 @@ public static class Prefabs
             sign.AddComponent<Canvas>();
             menu.BuildPanel = Ui.Panel("Construction", sign);
             menu.BuildRemainTimeText = Ui.Label("TimeLeft", menu.BuildPanel);
-            prefab.AddComponent<RotateToCamScript>();
+            sign.AddComponent<RotateToCamScript>();
             var producer = building as ResourcesProducerScript;
             if (producer)
             {

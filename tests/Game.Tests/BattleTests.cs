@@ -98,6 +98,9 @@ public class BattleTests
         p.Do("click DefenceButton", "wait 2");
         Assert.Equal(2, M.RoundNumber);
         Assert.Equal(Archer, Type(M.CurrentAgent));
+        var archer = M.CurrentAgent;  // an attack begun: neither defence nor waiting follows it
+        p.Do("click EnemyPanel10", "click DefenceButton", "click WaitButton");
+        Assert.False(archer.GetComponent<Animator>().GetBool("Block") || archer.IsWaiting);
     }
 
     [Fact]
@@ -215,6 +218,12 @@ public class BattleTests
         Assert.Equal(0, units[0].Hp);
         units[0].AddExp(50);
         Assert.Equal((4, 5f), (units[0].Level, units[0].Exp));
+
+        using var q = Battle(0, Unit(Militia, 1, 30, 1, 0), Unit(Militia, 1, 30, 1, 2));  // the dead share nothing
+        q.Do("click StartButton", "wait 1");
+        A(true, 1, 0).TakeSpellDamage(100, UnitsSourceTypes.Weapon);
+        foreach (var wolf in M.AgentsList.FindAll(a => !a.IsPlayer)) wolf.TakeSpellDamage(100, UnitsSourceTypes.Weapon);
+        Shows(q.Look(), "EndLabel: Victory!", "PlayerPanel12/Exp/ExpText: +20 XP");
     }
 
     [Fact]

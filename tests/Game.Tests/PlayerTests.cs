@@ -49,6 +49,11 @@ public class PlayerTests
         var units = XML_Serializer.DeXmlUnits(p.SaveDir + "/Units data.xml").Units;
         Assert.Equal(new[] { ScrollType.StoneSkin }, units.Single(u => u.IsInSquad).Effects);
         Assert.Empty(units.Single(u => !u.IsInSquad).Effects);
+
+        using var q = Start(Town(), Units(Unit(UnitTypes.Squire, 1, 45, 1, 0)), NoQuest, ("Might", 1));
+        q.Do("click InventoryButton", "click Scroll(Clone)", "click UseScroll");
+        var squire = UnitsManagerScript.Instance.GetBattleUnits().Single();
+        Assert.Equal(squire.MinDmg * 1.2, squire.GetComponent<BattleAgentScript>().MinDamage, 3);  // a fifth more, and no flat 0.2 besides
     }
 
     [Fact]
@@ -92,6 +97,11 @@ public class PlayerTests
             "Back2/UnitImage(Clone)/Hp: 45", "TopBar/Gold: 4850");
         Lacks(shown, "MilitiaSmall");
         Lacks(See(p, "click CloseUnits", "click InventoryButton"), "ArmorItem");
+
+        // Fourteen units: the panel opened again keeps the slots of the thirteenth and fourteenth.
+        using var q = Start(Town(), Units(Enumerable.Range(0, 14).Select(_ => Unit(UnitTypes.Militia, 1, 30)).ToArray()), NoQuest);
+        q.Do("click UnitsButton", "click CloseUnits");
+        Assert.Equal(14, Count(See(q, "click UnitsButton"), @"UnitImage\(Clone\) \[sprite"));
     }
 
     [Fact]

@@ -253,6 +253,13 @@ public class TownTests
         Assert.Equal(1, Global.GetArmorCount(ForgeItems.OneHandedSword));
         Assert.Equal(1, Global.GetScrollCount(ScrollType.StoneSkin));
         Assert.Equal("700", Shown(p.Look(), "TopBar/Gold"));
+
+        // A cost marked red is white again once the resources have come and a purchase updates the list.
+        using var q = Open(Play.Town((BuildingTypes.MainBuilding, 2), (BuildingTypes.Forge, 0)), null, ("RewardGold", 350), ("RewardWood", 120));
+        forge = Menu(q, "Forge(Clone)", "ShopIcon");
+        Assert.Contains(Item(forge, "Leather breastplate") + "/Cost/Resource(Clone)#2/ResourceText: 150" + Red, forge);
+        Global.AddResources(0, 5000);  // as the rate panel's reward comes
+        Assert.DoesNotContain(Red, q.Do("click \"" + Item(forge, "One-handed sword") + "/BuyButton\"", "look"));
     }
 
     [Fact]
@@ -280,7 +287,8 @@ public class TownTests
         Assert.NotEqual(home.position, rig.position);
         p.Do("touch rotate 5 1");
         Assert.NotEqual(home.rotation, rig.rotation);
-        Assert.Equal(rig.rotation, Building(BuildingTypes.MainBuilding).transform.rotation);
+        var main = Building(BuildingTypes.MainBuilding).transform;
+        Assert.Equal((rig.rotation, Quaternion.identity), (main.GetComponentInChildren<RotateToCamScript>().transform.rotation, main.rotation));
         p.Do("touch zoom 5 1");
         Assert.NotEqual(home.localPosition, cam.localPosition);
     }

@@ -97,6 +97,8 @@ public class OrbitCamScript : MonoBehaviour
 		if (UIManagerScript.CamDisabled)
 			return;
 		Touch[] touches = Input.touches;
+		if (touches.Length != 2)
+			_lastDistance = 0f;
 		if (touches.Length <= 0)
 			return;
 
@@ -140,7 +142,7 @@ public class OrbitCamScript : MonoBehaviour
 						float wastedDist = Vector3.Distance(touches[0].position, touches[1].position);
 
 						//if touch distance increases
-						float scaleDeltaDist = wastedDist - _lastDistance;
+						float scaleDeltaDist = _lastDistance == 0f ? 0f : wastedDist - _lastDistance;
 						if (scaleDeltaDist > 0)
 							Zoom(true);//zoom in
 						else if (scaleDeltaDist < 0)
@@ -174,7 +176,7 @@ public class OrbitCamScript : MonoBehaviour
 						float wastedDist = Vector3.Distance(touches[0].position, touches[1].position);
 
 						//if touches distance increases
-						float scaleDeltaDist = wastedDist - _lastDistance;
+						float scaleDeltaDist = _lastDistance == 0f ? 0f : wastedDist - _lastDistance;
 						if (scaleDeltaDist > 0)
 							Zoom(true);//zoom in
 						else if (scaleDeltaDist < 0)

@@ -94,18 +94,18 @@ public class SoundManager : MonoBehaviour
 
     public void SetSoundVolume(float volume)
     {
+        SoundVolume = volume;
         if(SoundVolumeChange != null)
         {
-            SoundVolume = volume;
             SoundVolumeChange(volume);
         }
     }
 
     public void SetMusicVolume(float volume)
     {
+        MusicVolume = volume;
         if(MusicVolumeChange != null)
         {
-            MusicVolume = volume;
             MusicVolumeChange(volume);
         }
     }

@@ -102,6 +102,8 @@ public class BuyItemButtonScript : MonoBehaviour
     protected virtual void SetState(States state)
     {
         State = state;
+        foreach (var text in ResourcesTexts)
+            if (text) text.color = Color.white;
     }
 
     protected virtual void OnBuyClick()

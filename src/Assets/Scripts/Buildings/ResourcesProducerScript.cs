@@ -197,7 +197,7 @@ public class ResourcesProducerScript : BuildingScript
             secs = boostProduction / PPS / BoostValue + normalProduction / PPS;
         }
 
-        NotificationManager.ShowNotification(_notificationId, notification, DateTime.Now.AddSeconds(secs));
+        NotificationManager.ShowNotification(_notificationId, notification, DateTime.Now.AddSeconds(secs + (State == BuildingState.Build ? BuildTime : 0f)));
     }
 
     public virtual void AddBoostTime(float timeSec)

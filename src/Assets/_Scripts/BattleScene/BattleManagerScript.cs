@@ -265,7 +265,7 @@ public class BattleManagerScript : MonoBehaviour
     private void CalculateExp()
     {
         var enemies = AgentsList.FindAll(a => !a.IsPlayer);
-        int countOfAliveUnits = AgentsList.Count(a => a.IsPlayer);
+        int countOfAliveUnits = AgentsList.Count(a => a.IsPlayer && !a.IsDead);
         var alives = AgentsList.FindAll(a => a.IsPlayer && !a.IsDead);
         foreach (var alive in alives)
         {

@@ -29,7 +29,7 @@ public class BattlePlayerControllerScript : MonoBehaviour {
         if (BattleManagerScript.Instance.End || !BattleManagerScript.Instance.IsStarted) 
             return;
         BattleAgentScript ag = BattleManagerScript.Instance.CurrentAgent;
-        if (ag.IsPlayer == false) return;
+        if (ag.IsPlayer == false || ag.NotActive) return;
         ag.Defence();
         BattleTutorialScript.Instance.OnStepEnd();
         SoundManager.Instance.PlaySound(SoundManager.SoundName.ButtonClick);
@@ -39,7 +39,7 @@ public class BattlePlayerControllerScript : MonoBehaviour {
     {
         if (BattleManagerScript.Instance.End || !BattleManagerScript.Instance.IsStarted) return; ;
         BattleAgentScript ag = BattleManagerScript.Instance.CurrentAgent;
-        if (!ag.IsPlayer || ag.IsWaiting) return;
+        if (!ag.IsPlayer || ag.IsWaiting || ag.NotActive) return;
         ag.Wait();
         BattleTutorialScript.Instance.OnStepEnd();
         SoundManager.Instance.PlaySound(SoundManager.SoundName.ButtonClick);

@@ -40,8 +40,8 @@ public class UnitsPanelScript : MonoBehaviour
         int childs = AvailablePanel.transform.childCount;
         if (childs > availableUnits.Count && childs > 12)
         {
-            int s = (childs - 12);
-            for (int i = 12; i < s + 12; i ++)
+            int s = Math.Max(12, (availableUnits.Count + 2) / 3 * 3);
+            for (int i = s; i < childs; i ++)
             {
                 Destroy(AvailablePanel.transform.GetChild(i).gameObject);
             }

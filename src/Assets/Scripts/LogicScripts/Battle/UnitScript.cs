@@ -231,6 +231,7 @@ public class UnitScript : MonoBehaviour {
         if (effect is InstantCast)
         {
             (effect as InstantCast).ApplyEffect(GetComponent<BattleAgentScript>());
+            return;
         }
         if (EffectsList.Any(e => e.TypeId == effect.TypeId))
         {

@@ -55,7 +55,7 @@ public class ResourcesMenuScript : BuildingMenuScript
         }
         
         TimeSpan timeSpan = TimeSpan.FromSeconds(_building.BoostTime);
-        TimeText.text = string.Format("{0}:{1}:{2}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
+        TimeText.text = string.Format("{0}:{1}:{2}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
     }
     
     protected virtual void GatherResources()
