@@ -265,8 +265,8 @@ public class BattleManagerScript : MonoBehaviour
     private void CalculateExp()
     {
         var enemies = AgentsList.FindAll(a => !a.IsPlayer);
-        int countOfAliveUnits = AgentsList.Count(a => a.IsPlayer && !a.IsDead);
         var alives = AgentsList.FindAll(a => a.IsPlayer && !a.IsDead);
+        int countOfAliveUnits = alives.Count;
         foreach (var alive in alives)
         {
             float exp = 0;
