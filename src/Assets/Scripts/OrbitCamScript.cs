@@ -99,6 +99,8 @@ public class OrbitCamScript : MonoBehaviour
 		Touch[] touches = Input.touches;
 		if (touches.Length != 2)
 			_lastDistance = 0f;
+		else if (_lastDistance == 0f)
+			_lastDistance = Vector3.Distance(touches[0].position, touches[1].position);
 		if (touches.Length <= 0)
 			return;
 
@@ -142,7 +144,7 @@ public class OrbitCamScript : MonoBehaviour
 						float wastedDist = Vector3.Distance(touches[0].position, touches[1].position);
 
 						//if touch distance increases
-						float scaleDeltaDist = _lastDistance == 0f ? 0f : wastedDist - _lastDistance;
+						float scaleDeltaDist = wastedDist - _lastDistance;
 						if (scaleDeltaDist > 0)
 							Zoom(true);//zoom in
 						else if (scaleDeltaDist < 0)
@@ -176,7 +178,7 @@ public class OrbitCamScript : MonoBehaviour
 						float wastedDist = Vector3.Distance(touches[0].position, touches[1].position);
 
 						//if touches distance increases
-						float scaleDeltaDist = _lastDistance == 0f ? 0f : wastedDist - _lastDistance;
+						float scaleDeltaDist = wastedDist - _lastDistance;
 						if (scaleDeltaDist > 0)
 							Zoom(true);//zoom in
 						else if (scaleDeltaDist < 0)
