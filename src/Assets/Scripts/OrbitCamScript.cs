@@ -44,8 +44,8 @@ public class OrbitCamScript : MonoBehaviour
 		_defaultRotation = _trns.rotation;
 		_defaultPosition = _trns.position;
 		_defaultCamPosition = _camTrns.localPosition;
-		_zoneWidth = _terrain.bounds.size.x / 2;
-		_zoneDepth = _terrain.bounds.size.z / 2;
+		_zoneWidth = _terrain.bounds.size.x;
+		_zoneDepth = _terrain.bounds.size.z;
 	}
 	
 	void Update ()
