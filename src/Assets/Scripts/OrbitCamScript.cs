@@ -141,15 +141,15 @@ public class OrbitCamScript : MonoBehaviour
 					if (Mathf.Abs(touches[0].position.y - touches[1].position.y) < _touchRotateDistance)//zoom
 					{
 						//calculate touch distance
-						float wastedDist = Vector3.Distance(touches[0].position, touches[1].position);
+						float touchDist = Vector3.Distance(touches[0].position, touches[1].position);
 
 						//if touch distance increases
-						float scaleDeltaDist = wastedDist - _lastDistance;
+						float scaleDeltaDist = touchDist - _lastDistance;
 						if (scaleDeltaDist > 0)
 							Zoom(true);//zoom in
 						else if (scaleDeltaDist < 0)
 							Zoom(false);//zoom out
-						_lastDistance = wastedDist;
+						_lastDistance = touchDist;
 					}
 					else//rotation
 					{
@@ -175,15 +175,15 @@ public class OrbitCamScript : MonoBehaviour
 					if (Mathf.Abs(touches[0].position.x - touches[1].position.x) < _touchRotateDistance)//zoom
 					{
 						//calculate touch distance
-						float wastedDist = Vector3.Distance(touches[0].position, touches[1].position);
+						float touchDist = Vector3.Distance(touches[0].position, touches[1].position);
 
 						//if touches distance increases
-						float scaleDeltaDist = wastedDist - _lastDistance;
+						float scaleDeltaDist = touchDist - _lastDistance;
 						if (scaleDeltaDist > 0)
 							Zoom(true);//zoom in
 						else if (scaleDeltaDist < 0)
 							Zoom(false);//zoom out
-						_lastDistance = wastedDist;
+						_lastDistance = touchDist;
 					}
 					else//rotation
 					{

@@ -81,13 +81,13 @@ public class ItemsProducerScript : BuildingScript
             return;
         }
 
-        float mins = NormalOfflineTime;
+        float secs = NormalOfflineTime;
 
-        while (mins > 0f)
+        while (secs > 0f)
         {
-            mins -= OrdersQueue[0].Time;
+            secs -= OrdersQueue[0].Time;
 
-            if (mins >= 0f)
+            if (secs >= 0f)
             {
                 ReleaseItem(OrdersQueue[0].ItemName);
                 OrdersQueue.RemoveAt(0);
@@ -99,7 +99,7 @@ public class ItemsProducerScript : BuildingScript
             }
             else
             {
-                OrdersQueue[0].SubstractTime(OrdersQueue[0].Time + mins);
+                OrdersQueue[0].SubstractTime(OrdersQueue[0].Time + secs);
             }
         }
     }

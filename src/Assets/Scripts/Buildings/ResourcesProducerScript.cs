@@ -184,11 +184,11 @@ public class ResourcesProducerScript : BuildingScript
 
         float remainsProduction = Capacity - Produced;
         float secs = 0f;
-        float normalSecs = remainsProduction / PPS / BoostValue;
+        float boostedSecs = remainsProduction / PPS / BoostValue;
 
-        if (normalSecs <= BoostTime)
+        if (boostedSecs <= BoostTime)
         {
-            secs = normalSecs;
+            secs = boostedSecs;
         }
         else
         {

@@ -52,13 +52,13 @@ public class BattleAgentScript : MonoBehaviour, IPointerClickHandler {
     {
         get
         {
-            float minDmg = Unit.MaxDmg;
+            float maxDmg = Unit.MaxDmg;
 
             foreach (var b in Unit.EffectsList)
                 if (b.BuffStat == StatType.MinDmg)
-                    b.ApplyEffect(ref minDmg);
+                    b.ApplyEffect(ref maxDmg);
 
-            return minDmg;
+            return maxDmg;
         }
     }
 
