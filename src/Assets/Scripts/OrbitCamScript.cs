@@ -242,8 +242,7 @@ public class OrbitCamScript : MonoBehaviour
 		//limit
 		Vector3 moveVec = direction * _movingSpeed * Time.deltaTime;
 		moveVec.y = 0;
-		var trans1 = _trns.position;
-		Vector3 newPos = trans1 + moveVec;
+		Vector3 newPos = _trns.position + moveVec;
 		newPos.x = Mathf.Clamp(newPos.x, -_zoneWidth / 2, _zoneWidth / 2);
 		newPos.z = Mathf.Clamp(newPos.z, -_zoneDepth / 2, _zoneDepth / 2);
 		_trns.position = newPos;

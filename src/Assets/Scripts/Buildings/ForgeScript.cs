@@ -36,6 +36,6 @@ public static class ArmorTypeConverter
             return new ForgeItems?();
         }
 
-        return (ForgeItems)(int)type;
+        return (ForgeItems)type;
     }
 }

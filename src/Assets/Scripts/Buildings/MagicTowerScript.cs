@@ -41,6 +41,6 @@ public static class ScrollTypeConverter
             return new ScrollType?();
         }
 
-        return (ScrollType)(int)type;
+        return (ScrollType)type;
     }
 }

@@ -37,7 +37,7 @@ public class BattlePlayerControllerScript : MonoBehaviour {
 
     public void OnWaitButton()
     {
-        if (BattleManagerScript.Instance.End || !BattleManagerScript.Instance.IsStarted) return; ;
+        if (BattleManagerScript.Instance.End || !BattleManagerScript.Instance.IsStarted) return;
         BattleAgentScript ag = BattleManagerScript.Instance.CurrentAgent;
         if (!ag.IsPlayer || ag.IsWaiting || ag.NotActive) return;
         ag.Wait();

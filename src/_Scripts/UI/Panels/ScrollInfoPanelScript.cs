@@ -35,7 +35,7 @@ public class ScrollInfoPanelScript : MonoBehaviour
         _typeId = typeId;
         ScrollNameText.text = LocalizationManager.GetText(data.Name);
         DescriptionText.text = LocalizationManager.GetText(data.Description);
-        OkButton.interactable = data.IsDebuff && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Battlefield" ? false : true;
+        OkButton.interactable = !(data.IsDebuff && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Battlefield");
         gameObject.SetActive(true);
     }
 

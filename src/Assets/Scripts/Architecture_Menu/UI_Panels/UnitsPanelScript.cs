@@ -36,7 +36,7 @@ public class UnitsPanelScript : MonoBehaviour
             newUnitImage.transform.SetParent(placeholder.transform, false);
             newUnitImage.GetComponent<UnitImageScript>().Init(unit);
         }
-        List<UnitScript> availableUnits = UnitsManagerScript.Instance.GetAllUnits().FindAll((UnitScript u) => { return (!u.IsDead); });
+        List<UnitScript> availableUnits = UnitsManagerScript.Instance.GetAllUnits().FindAll(u => !u.IsDead);
         int childs = AvailablePanel.transform.childCount;
         if (childs > availableUnits.Count && childs > 12)
         {
@@ -98,14 +98,14 @@ public class UnitsPanelScript : MonoBehaviour
     {
         for (int i = 0; i < AvailablePanel.childCount; i++)
         {
-            if (AvailablePanel.GetChild(i).GetChild(0).childCount != default(int))
+            if (AvailablePanel.GetChild(i).GetChild(0).childCount != 0)
             {
                 Destroy(AvailablePanel.GetChild(i).GetChild(0).GetChild(0).gameObject);
             }
         }
         for (int i = 0; i < BattlePanel.childCount; i++)
         {
-            if (BattlePanel.GetChild(i).GetChild(0).childCount != default(int))
+            if (BattlePanel.GetChild(i).GetChild(0).childCount != 0)
             {
                 Destroy(BattlePanel.GetChild(i).GetChild(0).GetChild(0).gameObject);
             }

@@ -23,7 +23,7 @@ public class AddDefenceBuff : BuffScript
         }
     }
 
-    public virtual void ApplyEffect(ref System.Collections.Generic.Dictionary<UnitsSourceTypes, bool> defList)
+    public virtual void ApplyEffect(ref Dictionary<UnitsSourceTypes, bool> defList)
     {
         if (BuffValue != null) defList.Add(BuffValue.Value, true);
     }

@@ -16,6 +16,6 @@ public static class UnitsTypeConverter
             Debug.LogError(string.Format("Type with name '{0}' not found in unit types!", name));
             return null;
         }
-        return (UnitTypes)(int)result;
+        return (UnitTypes)result;
     }
 }

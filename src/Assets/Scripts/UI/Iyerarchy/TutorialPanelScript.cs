@@ -26,7 +26,7 @@ public class TutorialPanelScript : MonoBehaviour
         float height = _textRect.rect.height;
         float marging = _rectTrns.rect.height - height;
         int lines = CountLines(text);
-        _rectTrns.sizeDelta = new Vector2(PanelWidth, ((lines) * LineHeight) + marging);
+        _rectTrns.sizeDelta = new Vector2(PanelWidth, lines * LineHeight + marging);
         _rectTrns.anchoredPosition = Vector2.zero;
     }
 
