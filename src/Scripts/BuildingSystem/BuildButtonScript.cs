@@ -85,13 +85,13 @@ public class BuildButtonScript : BuyItemButtonScript
         if (state == States.NoRes)
         {
             if (_build.Cost.Gold > GlobalDataScript.Instance.Gold)
-                ResourcesTexts[0].color = Color.red;
+                ResourcesTexts[(int)UIManagerScript.ResourceType.Gold].color = Color.red;
             if (_build.Cost.Wood > GlobalDataScript.Instance.Wood)
-                ResourcesTexts[1].color = Color.red;
+                ResourcesTexts[(int)UIManagerScript.ResourceType.Wood].color = Color.red;
             if (_build.Cost.Population > GlobalDataScript.Instance.Population)
-                ResourcesTexts[2].color = Color.red;
+                ResourcesTexts[(int)UIManagerScript.ResourceType.Population].color = Color.red;
             if (_build.Cost.Crystals > GlobalDataScript.Instance.Crystals)
-                ResourcesTexts[3].color = Color.red;
+                ResourcesTexts[(int)UIManagerScript.ResourceType.Crystals].color = Color.red;
         }
         else if (state == States.NoReq)
         {

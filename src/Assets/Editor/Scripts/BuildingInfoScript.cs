@@ -81,7 +81,7 @@ public class BuildingInfoScript : MonoBehaviour {
 				obj.transform.SetParent(ResourcesPanel, false);
 
 				var img = obj.GetComponentInChildren<Image>();
-				img.sprite = UIManagerScript.Instance.ResourcesSprites[0];
+				img.sprite = UIManagerScript.Instance.ResourcesSprites[(int)UIManagerScript.ResourceType.Gold];
 
 				var t = obj.GetComponentInChildren<Text>();
 				t.text = cost.Gold.ToString();
@@ -94,7 +94,7 @@ public class BuildingInfoScript : MonoBehaviour {
 				obj.transform.SetParent(ResourcesPanel, false);
 
 				var img = obj.GetComponentInChildren<Image>();
-				img.sprite = UIManagerScript.Instance.ResourcesSprites[1];
+				img.sprite = UIManagerScript.Instance.ResourcesSprites[(int)UIManagerScript.ResourceType.Wood];
 
 				var t = obj.GetComponentInChildren<Text>();
 				t.text = cost.Wood.ToString();
@@ -107,7 +107,7 @@ public class BuildingInfoScript : MonoBehaviour {
 				obj.transform.SetParent(ResourcesPanel, false);
 
 				var img = obj.GetComponentInChildren<Image>();
-				img.sprite = UIManagerScript.Instance.ResourcesSprites[3];
+				img.sprite = UIManagerScript.Instance.ResourcesSprites[(int)UIManagerScript.ResourceType.Crystals];
 
 				var t = obj.GetComponentInChildren<Text>();
 				t.text = cost.Crystals.ToString();

@@ -64,7 +64,7 @@ public class UpgradePanelScript : MonoBehaviour
         {
             GameObject ind = Instantiate(ResourceIndPref) as GameObject;
             ind.transform.SetParent(ResourcesPanel, false);
-            ind.GetComponentInChildren<Image>().sprite = UIManagerScript.Instance.ResourcesSprites[0];
+            ind.GetComponentInChildren<Image>().sprite = UIManagerScript.Instance.ResourcesSprites[(int)UIManagerScript.ResourceType.Gold];
             Text txt = ind.GetComponentInChildren<Text>();
             txt.text = cost.Gold.ToString();
             txt.color = GlobalDataScript.Instance.Gold >= cost.Gold ? Color.white : Color.red;
@@ -73,7 +73,7 @@ public class UpgradePanelScript : MonoBehaviour
         {
             GameObject ind = Instantiate(ResourceIndPref) as GameObject;
             ind.transform.SetParent(ResourcesPanel, false);
-            ind.GetComponentInChildren<Image>().sprite = UIManagerScript.Instance.ResourcesSprites[1];
+            ind.GetComponentInChildren<Image>().sprite = UIManagerScript.Instance.ResourcesSprites[(int)UIManagerScript.ResourceType.Wood];
             Text txt = ind.GetComponentInChildren<Text>();
             txt.text = cost.Wood.ToString();
             txt.color = GlobalDataScript.Instance.Wood >= cost.Wood ? Color.white : Color.red;
@@ -82,7 +82,7 @@ public class UpgradePanelScript : MonoBehaviour
         {
             GameObject ind = Instantiate(ResourceIndPref) as GameObject;
             ind.transform.SetParent(ResourcesPanel, false);
-            ind.GetComponentInChildren<Image>().sprite = UIManagerScript.Instance.ResourcesSprites[3];
+            ind.GetComponentInChildren<Image>().sprite = UIManagerScript.Instance.ResourcesSprites[(int)UIManagerScript.ResourceType.Crystals];
             Text txt = ind.GetComponentInChildren<Text>();
             txt.text = cost.Crystals.ToString();
             txt.color = GlobalDataScript.Instance.Crystals >= cost.Crystals ? Color.white : Color.red;

@@ -29,12 +29,12 @@ public class ResourcesMenuScript : BuildingMenuScript
         _building = localMenu.Building as ResourcesProducerScript;
         if (_building is SawmillScript)
         {
-            ResourceIcon.sprite = UIManagerScript.Instance.ResourcesSprites[1];
+            ResourceIcon.sprite = UIManagerScript.Instance.ResourcesSprites[(int)UIManagerScript.ResourceType.Wood];
             SliderFill.sprite = ResourceSliderImages[1];
         }
         else if (_building is MineScript)
         {
-            ResourceIcon.sprite = UIManagerScript.Instance.ResourcesSprites[0];
+            ResourceIcon.sprite = UIManagerScript.Instance.ResourcesSprites[(int)UIManagerScript.ResourceType.Gold];
             SliderFill.sprite = ResourceSliderImages[0];
         }
         var res = _building.ResourceCount;
