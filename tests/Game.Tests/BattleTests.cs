@@ -5,7 +5,7 @@ using Xunit;
 using static Play;
 using static UnitTypes;
 
-// The battle (J19): a fight from the map to the town, and the rules it rests on, read from the Battlefield's agents.
+// The battle: a fight from the map to the town, and the rules it rests on, read from the Battlefield's agents.
 public class BattleTests
 {
     private static BattleManagerScript M => BattleManagerScript.Instance;
@@ -36,7 +36,7 @@ public class BattleTests
         return targets == null ? "none" : string.Join(" ", targets.Select(a => (a.IsPlayer ? "P" : "E") + a.RowIndex + a.OrdinalNumber).OrderBy(s => s));
     }
 
-    [Fact] // J19
+    [Fact]
     public void AFightFromTheMapIsWonAndItsRewardExperienceAndNextLocationReachTheTown()
     {
         Random.InitState(19);

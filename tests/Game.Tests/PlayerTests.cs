@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The player's panels of the town (J11-J16): inventory, squad, great temple, map, quests and the rate panel.
+// The player's panels of the town: inventory, squad, great temple, map, quests and the rate panel.
 public class PlayerTests
 {
     private static readonly (string, int) NoQuest = ("TutorialNumber", -1);
@@ -31,7 +31,7 @@ public class PlayerTests
         Assert.DoesNotContain(part, shown);
     }
 
-    [Fact] // J11
+    [Fact]
     public void InventoryListsItemsAndAScrollPutsItsEffectOnTheSquad()
     {
         using var p = Start(Town(), Units(Unit(UnitTypes.Squire, 1, 45, 1, 0), Unit(UnitTypes.Militia, 1, 30)),
@@ -73,7 +73,7 @@ public class PlayerTests
         Lacks(shown, "Scroll(Clone)");
     }
 
-    [Fact] // J12
+    [Fact]
     public void SquadIsDraggedAndSubmittedAndALevelTwoUnitUpgrades()
     {
         using var p = Start(Town(), Units(Unit(UnitTypes.Squire, 2, 20, 1, 0), Unit(UnitTypes.Militia, 2, 30)), NoQuest,
@@ -126,7 +126,7 @@ public class PlayerTests
 
     private const string Temple = "Canvas/GreatTemplePanel/";
 
-    [Fact] // J13
+    [Fact]
     public void GreatTempleHealsResurrectsAndSpeedsUpForCrystals()
     {
         using var p = Start(Town(BuildingTypes.GreatTemple), Units(Unit(UnitTypes.Squire, 2, 20, 1, 0), Unit(UnitTypes.Militia, 1, 0)),
@@ -182,7 +182,7 @@ public class PlayerTests
         Shows(See(p, "wait 60"), "TopBar/Crystals: 31");
     }
 
-    [Fact] // J14
+    [Fact]
     public void MapWarnsWithoutSquadShowsLocationStatesAndStartsTheAvailableBattle()
     {
         using var p = Start(Town(), Units(Unit(UnitTypes.Militia, 1, 30)), NoQuest, ("CurrentLocation", 1));
@@ -216,7 +216,7 @@ public class PlayerTests
         Shows(See(q, "click Location2", "wait 1"), "Scene: Battlefield", "LocationLabel: Burnt village");
     }
 
-    [Fact] // J15
+    [Fact]
     public void QuestChainAdvancesShowsItsTextsHintsAndQuestList()
     {
         using var p = Start(Town(BuildingTypes.BuilderHouse), Units(), ("TutorialNumber", 0));
@@ -267,7 +267,7 @@ public class PlayerTests
         Assert.Equal(3, Count(shown, @"AvailablePanel/Slot\d/Free\d/UnitImage\(Clone\)/Hp: 30\r?$"));
     }
 
-    [Fact] // J16
+    [Fact]
     public void RatePanelOpensTheStoreGivesWoodLaterAndTheQuestGoesOn()
     {
         using var p = Start(Play.Town((BuildingTypes.MainBuilding, 2)), Units(), ("TutorialNumber", 10));

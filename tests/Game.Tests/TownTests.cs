@@ -54,7 +54,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J1_MenuOpensTheTownAndSettingsAndExits()
+    public void MenuOpensTheTownAndSettingsAndExits()
     {
         using var p = new Play();
         var settings = p.Do("click Settings", "look");
@@ -70,7 +70,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J2_SoundAndMusicVolumesAreSetPlayedAndKept()
+    public void SoundAndMusicVolumesAreSetPlayedAndKept()
     {
         using var p = new Play();
         Assert.Contains("SoundSlider [slider 0.00]", p.Do("click Settings", "click SoundButton", "look"));
@@ -90,7 +90,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J3_SavedTownComesBackWithTimeAwayCounted()
+    public void SavedTownComesBackWithTimeAwayCounted()
     {
         var town = Play.Town((BuildingTypes.MainBuilding, 1), (BuildingTypes.Mine, 0));
         ((XML_ResourcesStorageData)town.Buildings[0]).ResourcesCount = new Resources(1200f, 300f);
@@ -110,7 +110,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J4_PauseSavesAndNotifiesResumeAndStartCancel()
+    public void PauseSavesAndNotifiesResumeAndStartCancel()
     {
         using var p = Open(Play.Town((BuildingTypes.MainBuilding, 1), (BuildingTypes.Mine, 0)), null, ("RewardGold", 5000), ("RewardWood", 5000));
         Buy(p, "Citizen house");
@@ -132,7 +132,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J5_BuildListsCostsAndRequirementsThenBuildsACitizenHouse()
+    public void BuildListsCostsAndRequirementsThenBuildsACitizenHouse()
     {
         using var p = Open(Play.Town((BuildingTypes.MainBuilding, 1)), null, ("RewardGold", 5000), ("RewardWood", 5000), ("Population", 3));
         var list = p.Do("click BuildButton", "look");
@@ -158,7 +158,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J6_MenuInfoAndUpgradeRaiseTheMainBuilding()
+    public void MenuInfoAndUpgradeRaiseTheMainBuilding()
     {
         using var p = Open(Play.Town((BuildingTypes.MainBuilding, 0), (BuildingTypes.Warehouse, 0)), null, ("RewardGold", 3000), ("RewardWood", 3000), ("Population", 2));
         var info = Menu(p, "MainBuilding(Clone)", "InfoIcon");
@@ -177,7 +177,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J7_CrystalsFinishAConstruction()
+    public void CrystalsFinishAConstruction()
     {
         using var p = Open(Play.Town((BuildingTypes.MainBuilding, 1)), null, ("RewardGold", 5000), ("RewardWood", 5000));
         Buy(p, "Citizen house");
@@ -191,7 +191,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J8_MineProducesIsCollectedAndBoosted()
+    public void MineProducesIsCollectedAndBoosted()
     {
         using var p = Open(Play.Town((BuildingTypes.MainBuilding, 1), (BuildingTypes.Mine, 0)), null, ("RewardGold", 100));
         Assert.Null(Shown(p.Do("wait 55", "look"), "CollectGold"));
@@ -210,7 +210,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J9_HireAMilitiamanAndASquireWithHisItems()
+    public void HireAMilitiamanAndASquireWithHisItems()
     {
         using var p = Open(Play.Town((BuildingTypes.MainBuilding, 1), (BuildingTypes.Casern, 1)), null,
             ("RewardGold", 1000), ("Population", 5), ("OneHandedSword", 1), ("LeatherBreastplate", 1));
@@ -238,7 +238,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J10_ForgeAndMagicTowerMakeTheirItems()
+    public void ForgeAndMagicTowerMakeTheirItems()
     {
         using var p = Open(Play.Town((BuildingTypes.MainBuilding, 1), (BuildingTypes.Forge, 0), (BuildingTypes.MagicTower, 0)), null,
             ("RewardGold", 1000), ("RewardWood", 1000));
@@ -263,7 +263,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J17_CameraMovesTurnsAndZoomsByKeysAndTouchesAndGoesHome()
+    public void CameraMovesTurnsAndZoomsByKeysAndTouchesAndGoesHome()
     {
         using var p = Open(Play.Town((BuildingTypes.MainBuilding, 1)));
         var rig = OrbitCamScript.Instance.transform;
@@ -294,7 +294,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J18_TextsAreRussianWhereTheSystemIsRussian()
+    public void TextsAreRussianWhereTheSystemIsRussian()
     {
         var lang = Environment.GetEnvironmentVariable("LANG");
         Environment.SetEnvironmentVariable("LANG", "ru_RU.UTF-8");
@@ -311,7 +311,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J20_CrystalsQuestStepsAndRatingAreReported()
+    public void CrystalsQuestStepsAndRatingAreReported()
     {
         using var p = Play.Start(Play.Town((BuildingTypes.MainBuilding, 2), (BuildingTypes.Mine, 0)), null, ("TutorialNumber", 10), ("TutorialStep", 1));
         p.Do("click Rate");
