@@ -118,7 +118,7 @@ public class BuildingScript : MonoBehaviour
     public XML_BuildingDescription XmlDescription { get; private set; }
 
     /// <summary>
-    /// Start unity method.
+    /// Awake unity method.
     /// </summary>
     protected virtual void Awake()
     {
